@@ -1,0 +1,4 @@
+/// <summary>
+/// Holds no data; raising this type is the whole signal.
+/// </summary>
+public class AffirmationPopupEvent : ZGameEvent { }

@@ -1,0 +1,19 @@
+using UnityEngine;
+using System.Collections;
+
+public class FxDisableAfterDelay : MonoBehaviour
+{
+    public float delay;
+
+    void Start()
+    {
+        StartCoroutine(WaitForRandTime());
+    }
+
+    IEnumerator WaitForRandTime()
+    {
+        yield return new WaitForSeconds(delay);
+        // Runs once; Start is not called again if the object is reactivated later.
+        gameObject.SetActive(false);
+    }
+}

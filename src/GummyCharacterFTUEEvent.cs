@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Carries no data; the event type itself is the signal.
+/// </summary>
+public class GummyCharacterFTUEEvent : ZGameEvent {
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Debug menu screen with no behaviour of its own.
+/// </summary>
+public class UIDebugmenuScreen : MonoBehaviour
+{
+
+}
