@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using ZMiniJSON;
 
 public class ColorBombFX : MonoBehaviour {
 

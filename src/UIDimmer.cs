@@ -1,5 +1,4 @@
 using EventSystem = ZEventSystem;
-using DataSystem = ZDataSystem;
 using UnityEngine;
 
 public class DimmerAdded : ZGameEvent { }
@@ -14,5 +13,26 @@ public class DimmerDisabled : ZGameEvent
   public DimmerDisabled( UIDimmer disabledDimmer )
   {
     this.disabledDimmer = disabledDimmer;
+  }
+}
+
+/// <summary>
+/// A dimmer behind popups: it tells the UI when it is added, disabled and removed.
+/// </summary>
+public class UIDimmer : MonoBehaviour
+{
+  void OnEnable()
+  {
+    EventSystem.Raise( new DimmerAdded() );
+  }
+
+  void OnDisable()
+  {
+    EventSystem.Raise( new DimmerDisabled( this ) );
+  }
+
+  void OnDestroy()
+  {
+    EventSystem.Raise( new DimmerRemoved() );
   }
 }

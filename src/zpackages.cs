@@ -140,11 +140,11 @@ public class zpackages : MonoBehaviour
         // The appender must be registered under "splunk" before the config below refers to that
         // name.
         Wellezo.Core.ZLogger.Config.RegisterAppender("splunk", new LogServiceAppender(null, Log.Service));
-        Wellezo.Core.ZLogger.Config.Current = new Config(new Config.LogConfig[]
+        Wellezo.Core.ZLogger.Config.Current = new Wellezo.Core.ZLogger.Config(new Wellezo.Core.ZLogger.Config.LogConfig[]
         {
-            new Config.LogConfig(true, LogLevel.DEBUG, ".*", new HashSet<string> { "splunk" }),
-            new Config.LogConfig(true, LogLevel.INFO, ".*", new HashSet<string> { "console" }),
-            new Config.LogConfig(false, LogLevel.INFO, "Wellezo.Dravalin.Services.Common.ServiceClient", new HashSet<string> { "console" }),
+            new Wellezo.Core.ZLogger.Config.LogConfig(true, LogLevel.DEBUG, ".*", new HashSet<string> { "splunk" }),
+            new Wellezo.Core.ZLogger.Config.LogConfig(true, LogLevel.INFO, ".*", new HashSet<string> { "console" }),
+            new Wellezo.Core.ZLogger.Config.LogConfig(false, LogLevel.INFO, "Wellezo.Dravalin.Services.Common.ServiceClient", new HashSet<string> { "console" }),
         });
 
         Net.NetStatus.StartPeriodicCheck();

@@ -1,0 +1,88 @@
+using UnityEngine;
+
+/// <summary>
+/// The game's root component: it holds the game state and moves to a requested state, raising the ending,
+/// transition and entered events in that order.
+/// </summary>
+public class Game : MonoBehaviour
+{
+	public enum eStates
+	{
+		none,
+		boot,
+		title,
+		map,
+		puzzle,
+	}
+
+	/// <summary>
+	/// The splash screen shown while the game boots.
+	/// </summary>
+	public GameObject m_Splash;
+
+	static Game ms_Instance;
+	static GameObject ms_UI;
+
+	public static Game Get
+	{
+		get { return ms_Instance; }
+	}
+
+	public eStates gameState
+	{
+		get;
+		private set;
+	}
+
+	void Awake()
+	{
+		ms_Instance = this;
+		gameState = eStates.boot;
+		ZEventSystem.AddListener<GameRequestStateEvent>(OnGameRequestStateEvent);
+	}
+
+	void OnDestroy()
+	{
+		ZEventSystem.RemoveListener<GameRequestStateEvent>(OnGameRequestStateEvent);
+		if (ms_Instance == this)
+			ms_Instance = null;
+	}
+
+	/// <summary>
+	/// A state that can't be entered gives way to the request's fallback.
+	/// </summary>
+	void OnGameRequestStateEvent(GameRequestStateEvent e)
+	{
+		eStates next = CanEnter(e.requestState) ? e.requestState : e.fallback;
+		eStates ending = gameState;
+		ZEventSystem.Raise(new GameStateEndingEvent(ending, next));
+		ZEventSystem.Raise(new GameStateBeginTransition(ending, next));
+		gameState = next;
+		ZEventSystem.Raise(new GameStateEvent(next));
+	}
+
+	bool CanEnter(eStates eState)
+	{
+		return eState != eStates.none;
+	}
+
+	/// <summary>
+	/// Builds the root that the game's UI lives under, once.
+	/// </summary>
+	public static void LoadUI()
+	{
+		if (!ms_UI)
+			ms_UI = new GameObject("UI");
+	}
+
+	public static GameObject ui
+	{
+		get { return ms_UI; }
+	}
+
+	public static void RemoveSplash()
+	{
+		if (ms_Instance != null && ms_Instance.m_Splash)
+			Destroy(ms_Instance.m_Splash);
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Base of every game event sent through ZEventSystem.
+/// </summary>
+public class ZGameEvent
+{
+	public ZGameEvent()
+	{
+	}
+}

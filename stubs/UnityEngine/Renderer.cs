@@ -1,0 +1,186 @@
+// Stand-in for the Unity engine's renderers, materials, textures, sprites and meshes.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    // Reading material or materials gives this renderer its own copies of the shared materials
+    // once, as Unity does; sharedMaterial(s) then return those copies.
+    public class Renderer : Component
+    {
+        private Material[] m_materials = new Material[0];
+        private bool[] m_owned = new bool[0];
+
+        public bool enabled { get; set; } = true;
+
+        public Material sharedMaterial
+        {
+            get { return m_materials.Length > 0 ? m_materials[0] : null; }
+            set { SetSlot0(value, false); }
+        }
+
+        public Material material
+        {
+            get
+            {
+                if (m_materials.Length == 0 || m_materials[0] == null) return null;
+                Own(0);
+                return m_materials[0];
+            }
+            set { SetSlot0(value, true); }
+        }
+
+        public Material[] sharedMaterials
+        {
+            get { return (Material[])m_materials.Clone(); }
+            set { Assign(value, false); }
+        }
+
+        public Material[] materials
+        {
+            get
+            {
+                for (int i = 0; i < m_materials.Length; i++) Own(i);
+                return (Material[])m_materials.Clone();
+            }
+            set { Assign(value, true); }
+        }
+
+        private void SetSlot0(Material value, bool owned)
+        {
+            if (m_materials.Length == 0) Assign(new[] { value }, owned);
+            else { m_materials[0] = value; m_owned[0] = owned; }
+        }
+
+        private void Assign(Material[] value, bool owned)
+        {
+            m_materials = value == null ? new Material[0] : (Material[])value.Clone();
+            m_owned = new bool[m_materials.Length];
+            for (int i = 0; i < m_owned.Length; i++) m_owned[i] = owned;
+        }
+
+        private void Own(int i)
+        {
+            if (m_owned[i] || m_materials[i] == null) return;
+            m_materials[i] = new Material(m_materials[i]) { name = m_materials[i].name + " (Instance)" };
+            m_owned[i] = true;
+        }
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class SkinnedMeshRenderer : Renderer { }
+
+    public sealed class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+    }
+
+    public sealed class Sprite : Object
+    {
+        public Bounds bounds { get; set; }
+
+        public static Sprite Create(Bounds bounds) { return new Sprite { bounds = bounds }; }
+    }
+
+    public class Texture : Object
+    {
+        public int width { get; set; }
+        public int height { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D() { }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    // Keeps every value it is given, per shader property name.
+    public class Material : Object
+    {
+        private readonly Dictionary<string, Vector2> m_scales = new Dictionary<string, Vector2>();
+        private readonly Dictionary<string, Vector2> m_offsets = new Dictionary<string, Vector2>();
+        private readonly Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
+        private readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
+
+        public Material() { }
+
+        public Material(Material source)
+        {
+            if (source == null) throw new ArgumentNullException(nameof(source));
+            name = source.name;
+            mainTexture = source.mainTexture;
+            m_scales = new Dictionary<string, Vector2>(source.m_scales);
+            m_offsets = new Dictionary<string, Vector2>(source.m_offsets);
+            m_colors = new Dictionary<string, Color>(source.m_colors);
+            m_floats = new Dictionary<string, float>(source.m_floats);
+        }
+
+        public Texture mainTexture { get; set; }
+
+        public void SetTextureScale(string name, Vector2 value) { m_scales[name] = value; }
+        public Vector2 GetTextureScale(string name) { Vector2 v; return m_scales.TryGetValue(name, out v) ? v : Vector2.one; }
+        public void SetTextureOffset(string name, Vector2 value) { m_offsets[name] = value; }
+        public Vector2 GetTextureOffset(string name) { Vector2 v; return m_offsets.TryGetValue(name, out v) ? v : Vector2.zero; }
+        public void SetColor(string name, Color value) { m_colors[name] = value; }
+        public Color GetColor(string name) { Color v; return m_colors.TryGetValue(name, out v) ? v : Color.clear; }
+        public void SetFloat(string name, float value) { m_floats[name] = value; }
+        public float GetFloat(string name) { float v; return m_floats.TryGetValue(name, out v) ? v : 0f; }
+    }
+
+    // The arrays are copied in and out, as Unity does.
+    public sealed class Mesh : Object
+    {
+        private Vector3[] m_vertices = new Vector3[0];
+        private Color32[] m_colors32 = new Color32[0];
+
+        public Mesh() { }
+
+        internal Mesh(Mesh source)
+        {
+            name = source.name;
+            m_vertices = (Vector3[])source.m_vertices.Clone();
+            m_colors32 = (Color32[])source.m_colors32.Clone();
+        }
+
+        public Vector3[] vertices
+        {
+            get { return (Vector3[])m_vertices.Clone(); }
+            set { m_vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
+        }
+
+        public Color32[] colors32
+        {
+            get { return (Color32[])m_colors32.Clone(); }
+            set { m_colors32 = value == null ? new Color32[0] : (Color32[])value.Clone(); }
+        }
+    }
+
+    // Reading mesh gives this filter its own copy of the shared mesh once (a new empty mesh if none).
+    public sealed class MeshFilter : Component
+    {
+        private Mesh m_mesh;
+        private bool m_owned;
+
+        public Mesh sharedMesh
+        {
+            get { return m_mesh; }
+            set { m_mesh = value; m_owned = false; }
+        }
+
+        public Mesh mesh
+        {
+            get
+            {
+                if (!m_owned)
+                {
+                    m_mesh = m_mesh == null ? new Mesh() : new Mesh(m_mesh) { name = m_mesh.name + " Instance" };
+                    m_owned = true;
+                }
+                return m_mesh;
+            }
+            set { m_mesh = value; m_owned = true; }
+        }
+    }
+}
