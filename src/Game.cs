@@ -67,12 +67,16 @@ public class Game : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Builds the root that the game's UI lives under, once.
+	/// Builds the UI root with its primary panel, once.
 	/// </summary>
 	public static void LoadUI()
 	{
-		if (!ms_UI)
-			ms_UI = new GameObject("UI");
+		if (ms_UI)
+			return;
+		ms_UI = new GameObject("UI");
+		var panel = new GameObject("PrimaryPanel");
+		panel.transform.parent = ms_UI.transform;
+		ms_UI.AddComponent<UIGlobal>().m_PrimaryUIPanel = panel;
 	}
 
 	public static GameObject ui
