@@ -1,0 +1,6 @@
+/// <summary>
+/// Raised when a config update has changed the game's settings.
+/// </summary>
+public class GameConfigUpdatedEvent : ZGameEvent
+{
+}
