@@ -1,0 +1,57 @@
+// Stand-in for the services SDK's logger setup (Wellezo.Core.ZLogger): loggers, appenders by name and the log config.
+using System;
+using System.Collections.Generic;
+
+namespace Wellezo.Core.ZLogger
+{
+    public enum LogLevel { DEBUG, INFO }
+
+    public interface IAppender { }
+
+    // Writes to the console; registered as "console" from the start.
+    public class ConsoleAppender : IAppender { }
+
+    public class Logger
+    {
+        public Logger(Type type) { Type = type; }
+
+        public Type Type { get; private set; }
+    }
+
+    public class Config
+    {
+        private static readonly Dictionary<string, IAppender> s_Appenders = new Dictionary<string, IAppender> { { "console", new ConsoleAppender() } };
+
+        public static Config Current { get; set; }
+
+        public static void RegisterAppender(string name, IAppender appender) { s_Appenders[name] = appender; }
+
+        // Each config may only name appenders already registered.
+        public Config(LogConfig[] configs)
+        {
+            foreach (LogConfig config in configs)
+                foreach (string name in config.Appenders)
+                    if (!s_Appenders.ContainsKey(name))
+                        throw new ArgumentException("no appender registered as " + name);
+            Configs = configs;
+        }
+
+        public LogConfig[] Configs { get; private set; }
+
+        public class LogConfig
+        {
+            public LogConfig(bool enabled, LogLevel level, string pattern, HashSet<string> appenders)
+            {
+                Enabled = enabled;
+                Level = level;
+                Pattern = pattern;
+                Appenders = appenders;
+            }
+
+            public bool Enabled { get; private set; }
+            public LogLevel Level { get; private set; }
+            public string Pattern { get; private set; }
+            public HashSet<string> Appenders { get; private set; }
+        }
+    }
+}
