@@ -1,9 +1,10 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using UnityEngine;
 
 /// <summary>
-/// The running application: the device's language, and the languages by their two-letter codes.
+/// The running application: its version, the device's language, and the languages by their two-letter codes.
 /// </summary>
 public class zApplication
 {
@@ -45,5 +46,13 @@ public class zApplication
 					.GroupBy(c => c.TwoLetterISOLanguageName).ToDictionary(g => g.Key, g => g.First().EnglishName);
 			return m_Languages;
 		}
+	}
+
+	/// <summary>
+	/// The version of this build, as the player settings give it.
+	/// </summary>
+	public static string getVersion()
+	{
+		return Application.version;
 	}
 }

@@ -2,7 +2,8 @@ using System.Collections;
 
 /// <summary>
 /// The player of this device and their data. Every value is kept locally; a LocalAndServer value also goes into
-/// the player's server record, the table of values that the game server stores for them (kept locally too).
+/// the player's server record, the table of values that the game server stores for them (kept locally too and
+/// sent to the game server).
 /// </summary>
 public class zCurrentUser
 {
@@ -33,6 +34,7 @@ public class zCurrentUser
 			Hashtable record = ZMiniJSON.Decode(LocalSaveData.getString(SERVER_RECORD_KEY, "{}"), ZMiniJSON.EJSONNumberDecoding.eDecodeAsDouble) as Hashtable ?? new Hashtable();
 			record[key] = value;
 			LocalSaveData.setString(SERVER_RECORD_KEY, ZMiniJSON.Encode(record, false));
+			ZGameServer.StoreUser(record);
 		}
 	}
 }
