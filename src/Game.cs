@@ -34,16 +34,22 @@ public class Game : MonoBehaviour
 		private set;
 	}
 
+	public bool puzzleRoundInProgress { get; private set; }
+
 	void Awake()
 	{
 		ms_Instance = this;
 		gameState = eStates.boot;
 		ZEventSystem.AddListener<GameRequestStateEvent>(OnGameRequestStateEvent);
+		ZEventSystem.AddListener<PuzzleRoundStartEvent>(OnPuzzleRoundStartEvent);
+		ZEventSystem.AddListener<PuzzleRoundOverEvent>(OnPuzzleRoundOverEvent);
 	}
 
 	void OnDestroy()
 	{
 		ZEventSystem.RemoveListener<GameRequestStateEvent>(OnGameRequestStateEvent);
+		ZEventSystem.RemoveListener<PuzzleRoundStartEvent>(OnPuzzleRoundStartEvent);
+		ZEventSystem.RemoveListener<PuzzleRoundOverEvent>(OnPuzzleRoundOverEvent);
 		if (ms_Instance == this)
 			ms_Instance = null;
 	}
@@ -59,6 +65,16 @@ public class Game : MonoBehaviour
 		ZEventSystem.Raise(new GameStateBeginTransition(ending, next));
 		gameState = next;
 		ZEventSystem.Raise(new GameStateEvent(next));
+	}
+
+	void OnPuzzleRoundStartEvent(PuzzleRoundStartEvent e)
+	{
+		puzzleRoundInProgress = true;
+	}
+
+	void OnPuzzleRoundOverEvent(PuzzleRoundOverEvent e)
+	{
+		puzzleRoundInProgress = false;
 	}
 
 	bool CanEnter(eStates eState)
