@@ -151,6 +151,7 @@ public class CustomLevelMap : MonoBehaviour
 		{
 			ZObjectPool pool = Map.Get.FindPool(m_MapButton);
 			MapNode mapNode = (MapNode)pool.Acquire();
+			mapNode.transform.position = pP.position;
 			mapNode.transform.rotation = Quaternion.identity;
 			mapNode.DisableUpdateFromEvents(true);
 

@@ -84,9 +84,8 @@ public class CustomRewards : UnityEngine.MonoBehaviour
 	
 	public int GetRewardIndex(string sRewardID)
 	{
-		int nIndex = -1;
-		m_rewardIDToRewardIndex.TryGetValue(sRewardID, out nIndex);		
-		return nIndex;
+		int nIndex;
+		return m_rewardIDToRewardIndex.TryGetValue(sRewardID, out nIndex) ? nIndex : -1;
 	}
 	
 	public CustomReward GetReward(string sRewardID)
@@ -139,8 +138,7 @@ public class CustomRewards : UnityEngine.MonoBehaviour
 				continue;
 			}
 			
-			int nLevel = -1;
-			m_rewardIDToRewardIndex.TryGetValue(sRewardID, out nLevel);
+			int nLevel = GetRewardIndex(sRewardID);
 			
 			CustomReward rr = null;
 			if (nLevel < 0) {

@@ -34,10 +34,26 @@ public class Game : MonoBehaviour
 		private set;
 	}
 
+	public ProgressTracking progressTracking
+	{
+		get;
+		private set;
+	}
+
+	/// <summary>
+	/// The context of the puzzle asked for last: the level to play and where it comes from.
+	/// </summary>
+	public PuzzleContext puzzleContext
+	{
+		get;
+		private set;
+	}
+
 	void Awake()
 	{
 		ms_Instance = this;
 		gameState = eStates.boot;
+		progressTracking = new ProgressTracking();
 		ZEventSystem.AddListener<GameRequestStateEvent>(OnGameRequestStateEvent);
 	}
 
@@ -61,9 +77,21 @@ public class Game : MonoBehaviour
 		ZEventSystem.Raise(new GameStateEvent(next));
 	}
 
+	/// <summary>
+	/// Keeps the context and asks to enter the puzzle state.
+	/// </summary>
+	public void RequestPuzzleState(PuzzleContext context)
+	{
+		puzzleContext = context;
+		ZEventSystem.Raise(new GameRequestStateEvent(eStates.puzzle));
+	}
+
+	/// <summary>
+	/// The puzzle needs a context to play.
+	/// </summary>
 	bool CanEnter(eStates eState)
 	{
-		return eState != eStates.none;
+		return eState != eStates.none && (eState != eStates.puzzle || puzzleContext != null);
 	}
 
 	/// <summary>

@@ -1,0 +1,252 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class LevelMapTests : EngineTest
+{
+    internal static GameObject Child(GameObject parent, string name, bool active = true)
+    {
+        var go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        go.SetActive(active);
+        return go;
+    }
+
+    internal static CustomReward Reward(string id, string requiredLevels, params (zSybeZoUser.GiftTypes, int)[] gifts)
+    {
+        var reward = new CustomReward { rewardID = id, requiredLevels = requiredLevels };
+        foreach (var (gift, quantity) in gifts)
+            reward.gifts.Add(new CustomGift { gift = gift, quantity = quantity });
+        return reward;
+    }
+
+    /// <summary>A contents list showing gold gifts with a label item, as a popup or event screen holds it.</summary>
+    internal static UIPurchaseContentsList ContentsList(GameObject go)
+    {
+        GameObject itemPrefab = EngineLoop.NewPrefab("Item");
+        var item = itemPrefab.AddComponent<UIPurchaseContentsListItem>();
+        item.m_Label = itemPrefab.AddComponent<UILabel>();
+        var list = go.AddComponent<UIPurchaseContentsList>();
+        list.m_ItemTypes.Add(new UIPurchaseContentsList.ItemType { m_GiftType = zSybeZoUser.GiftTypes.gold, m_Prefab = item });
+        return list;
+    }
+
+    internal static string[] Items(Component list)
+    {
+        return list.GetComponentsInChildren<UIPurchaseContentsListItem>().Select(i => i.m_Label.text).ToArray();
+    }
+
+    /// <summary>A pool as the scene holds it: its fields are in place before it wakes.</summary>
+    static ObjectPoolGame Pool(GameObject parent, string name, ZPoolObject prefab, int initialSize, int capacity)
+    {
+        var pool = Child(parent, name, false).AddComponent<ObjectPoolGame>();
+        SetSizes(pool, initialSize, capacity);
+        SetField(pool, "m_PoolName", name);
+        SetField(pool, "m_Prefab", prefab);
+        pool.gameObject.SetActive(true);
+        return pool;
+    }
+
+    static void SetField(ObjectPoolGame pool, string field, object value)
+    {
+        typeof(ObjectPoolGame).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pool, value);
+    }
+
+    static void SetSizes(ObjectPoolGame pool, int initialSize, int capacity)
+    {
+        SetField(pool, "m_InitialSize", initialSize);
+        SetField(pool, "m_Capacity", capacity);
+    }
+
+    CustomLevelMap m_Map;
+    GameEvent m_Event;
+    CustomLevelProgression m_Progression;
+    MapNode[] m_Nodes;
+    GameObject m_Path, m_Chests;
+
+    /// <summary>An event of three levels (stars 2, 0, 0) and three chests (a: level 0, collected; b: level 0;
+    /// c: level 1), on a map with a node pool, a path of three points and the chests.</summary>
+    void BuildMap()
+    {
+        new GameObject("Game").AddComponent<Game>();
+        Game.LoadUI();
+
+        var ev = new GameObject("Event");
+        ev.SetActive(false);
+        ev.AddComponent<GameEventBuilder>().m_Data = new GameEventData { m_Name = "spring", m_EndDate = DateTime.UtcNow.AddDays(1) };
+        var rewards = ev.AddComponent<CustomRewards>();
+        rewards.rewardList = new List<CustomReward> { Reward("a", "0"), Reward("b", "0", (zSybeZoUser.GiftTypes.gold, 25), (zSybeZoUser.GiftTypes.heart, 1)), Reward("c", "1") };
+        m_Progression = ev.AddComponent<CustomLevelProgression>();
+        ev.SetActive(true);
+        m_Event = GameEventManager.get.availableEvent;
+        foreach (int stars in new[] { 2, 0, 0 })
+        {
+            m_Progression.levelList.Add(new CustomLevelInfo());
+            m_Event.m_Progress.levels.Add(new LevelProgress { stars = stars });
+        }
+        m_Event.m_Progress.rewards[0].collected = true;
+
+        GameObject nodePrefab = EngineLoop.NewPrefab("MapButton");
+        var node = nodePrefab.AddComponent<MapNode>();
+        node.m_Button = nodePrefab.AddComponent<UIButtonZ>();
+        node.m_Button.m_ClickCommand = "map point";
+        for (int i = 0; i < 3; i++)
+            node.m_Stars.Add(Child(nodePrefab, "Star"));
+        foreach (string look in new[] { "Locked", "Fx", "Unlocked" })
+            node.m_StateLooks.Add(Child(nodePrefab, look));
+
+        var mapObject = new GameObject("Map");
+        Pool(mapObject, "nodes", node, 0, 0);
+        mapObject.AddComponent<Map>().m_PoolManager = mapObject.AddComponent<ObjectPoolManagerGame>();
+        m_Path = Child(mapObject, "Path");
+        for (int i = 0; i < 3; i++)
+            Child(m_Path, "Point").transform.localPosition = new Vector3(i, 2 * i, 0);
+        m_Chests = Child(mapObject, "Chests");
+        foreach (string id in new[] { "a", "b", "c" })
+        {
+            var chest = Child(m_Chests, id).AddComponent<CustomLevelMapReward>();
+            GameObject open = Child(chest.gameObject, "Open"), closed = Child(chest.gameObject, "Closed");
+            chest.rewardID = id;
+            chest.m_openState = new CustomLevelMapReward.State { m_enable = new List<GameObject> { open }, m_disable = new List<GameObject> { closed } };
+            chest.m_closedState = new CustomLevelMapReward.State { m_enable = new List<GameObject> { closed }, m_disable = new List<GameObject> { open } };
+        }
+
+        GameObject popup = EngineLoop.NewPrefab("TreasurePopup");
+        popup.AddComponent<UICustomRewardsCollect>().m_ContentsList = ContentsList(popup);
+
+        m_Map = Child(mapObject, "LevelMap").AddComponent<CustomLevelMap>();
+        m_Map.m_MapPath = m_Path.AddComponent<MapPath>();
+        m_Map.m_MapButton = nodePrefab;
+        m_Map.m_MapRewardNodes = m_Chests;
+        m_Map.m_DelayRewardOpening = 1f;
+        m_Map.m_PreUnlockDelay = 0.5f;
+        m_Map.Setup(new PuzzleContext(), m_Progression, rewards, m_Event.m_Progress.levels, m_Event.m_Progress.rewards, "UI/OutOfLivesPopup", popup);
+        m_Nodes = mapObject.GetComponentsInChildren<MapNode>();
+    }
+
+    static string Look(MapNode node)
+    {
+        return node.m_StateLooks.Single(l => l.activeSelf).name;
+    }
+
+    bool ChestOpen(int chest)
+    {
+        return m_Chests.transform.GetChild(chest).Find("Open").gameObject.activeSelf;
+    }
+
+    [Fact]
+    public void SetupLaysTheNodesAndChestsAndTryOpenRewardsOpensTheFirstEarnedChest()
+    {
+        int unlocks = 0;
+        Action<PuzzlePresentationEvent> onPresentation = e => unlocks += e.type == PuzzlePresentationEvent.types.LevelUnlock ? 1 : 0;
+        ZEventSystem.AddListener(onPresentation);
+        try
+        {
+            BuildMap();
+            Assert.Equal(3, m_Nodes.Length);
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.Equal(m_Path.transform.GetChild(i).position, m_Nodes[i].transform.position);
+                Assert.Equal(i, m_Nodes[i].m_Button.m_IntData);
+            }
+            Assert.Equal(new[] { true, true, false }, m_Nodes[0].m_Stars.Select(s => s.activeSelf));
+            Assert.Equal(new[] { "Unlocked", "Locked", "Locked" }, m_Nodes.Select(Look));
+            Assert.Equal(new[] { true, false, false }, new[] { 0, 1, 2 }.Select(ChestOpen));
+
+            int saves = 0;
+            EngineLoop.Step();
+            m_Map.TryOpenRewards(() => saves++);
+            Assert.Null(UIGlobal.instance.topPopup());
+
+            EngineLoop.Run(0.6f);
+            Assert.Equal("Fx", Look(m_Nodes[1]));
+            Assert.Equal(1, unlocks);
+            EngineLoop.Run(0.5f);
+            Assert.Equal("Unlocked", Look(m_Nodes[1]));
+
+            int gold = zSybeZoUser.giftCount(zSybeZoUser.GiftTypes.gold), hearts = zSybeZoUser.giftCount(zSybeZoUser.GiftTypes.heart);
+            m_Map.TryOpenRewards(() => saves++);
+            m_Map.TryOpenRewards(() => saves++);
+            GameObject popup = UIGlobal.instance.topPopup();
+            Assert.Equal("TreasurePopup(Clone)", popup.name);
+            Assert.Equal(new[] { "25" }, Items(popup.transform));
+            Assert.Equal((gold + 25, hearts + 1), (zSybeZoUser.giftCount(zSybeZoUser.GiftTypes.gold), zSybeZoUser.giftCount(zSybeZoUser.GiftTypes.heart)));
+            Assert.Equal(new[] { true, true, false }, m_Event.m_Progress.rewards.Select(r => r.collected));
+            Assert.Equal(1, saves);
+            Assert.True(ChestOpen(1));
+            Analytics.Count tracked = Analytics.tracked.Last();
+            Assert.Equal(("custom_reward", 1, "collect", "spring", "b"), (tracked.name, tracked.count, tracked.st1, tracked.st2, tracked.st3));
+        }
+        finally
+        {
+            ZEventSystem.RemoveListener(onPresentation);
+        }
+    }
+
+    [Fact]
+    public void ATapStartsItsLevelThroughGameOrShowsTheOutOfLivesPopupAndAPopupSwallowsTaps()
+    {
+        BuildMap();
+        EngineLoop.Step();
+        Game.Get.RequestPuzzleState(null);
+        Assert.Equal(Game.eStates.map, Game.Get.gameState);
+
+        m_Nodes[1].m_Button.SendMessage("OnClick");
+        Assert.Equal(Game.eStates.puzzle, Game.Get.gameState);
+        Assert.Same(m_Progression.levelList[1], Game.Get.puzzleContext.activeCustomLevelInfo);
+        Assert.Contains(zAudioController.playing, s => s.name == "SelectPlay");
+
+        Game.Get.progressTracking.life.lives = 0;
+        m_Nodes[0].m_Button.SendMessage("OnClick");
+        Assert.Equal("OutOfLivesPopup(Clone)", UIGlobal.instance.topPopup().name);
+        Game.Get.progressTracking.life.lives = 1;
+        m_Nodes[0].m_Button.SendMessage("OnClick");
+        Assert.Same(m_Progression.levelList[1], Game.Get.puzzleContext.activeCustomLevelInfo);
+
+        m_Map.HidePopup();
+        EngineLoop.Step();
+        m_Nodes[0].m_Button.SendMessage("OnClick");
+        Assert.Same(m_Progression.levelList[0], Game.Get.puzzleContext.activeCustomLevelInfo);
+        Assert.Null(UIGlobal.instance.topPopup());
+    }
+
+    [Fact]
+    public void PoolsAreBuiltFoundAndHandOutInstancesUpToTheirCapacity()
+    {
+        ZPoolObject coin = EngineLoop.NewPrefab("Coin").AddComponent<ZPoolObject>();
+        ZPoolObject star = EngineLoop.NewPrefab("Star").AddComponent<ZPoolObject>();
+        var root = new GameObject("Pools");
+        ObjectPoolGame coins = Pool(root, "coins", coin, 2, 3), stars = Pool(root, "stars", star, 0, 0);
+        var manager = root.AddComponent<ObjectPoolManagerGame>();
+        Assert.Same(coins.Pool, manager.FindPool(coin));
+        Assert.Same(stars.Pool, manager.FindPool("stars"));
+        Assert.Null(manager.FindPool("gems"));
+
+        Assert.Equal(2, coins.transform.childCount);
+        Assert.All(coins.GetComponentsInChildren<ZPoolObject>(true), c => Assert.False(c.gameObject.activeSelf));
+        ZPoolObject[] taken = { coins.Pool.Acquire(), coins.Pool.Acquire(), coins.Pool.Acquire() };
+        Assert.All(taken, c => Assert.True(c.gameObject.activeSelf));
+        Assert.Equal(3, taken.Distinct().Count());
+        Assert.Null(coins.Pool.Acquire());
+        taken[1].Release();
+        Assert.Same(taken[1], coins.Pool.Acquire());
+        for (int i = 0; i < 5; i++)
+            stars.Pool.Acquire();
+        Assert.Equal(5, stars.transform.childCount);
+    }
+
+    [Fact]
+    public void OnValidateClampsTheInitialSizeToTheCapacityAndNegativesToZero()
+    {
+        foreach (var (size, capacity, wantSize, wantCapacity) in new[] { (15, 10, 10, 10), (15, 0, 15, 0), (-1, -2, 0, 0) })
+        {
+            var pool = Pool(new GameObject("Pool"), "p", null, 0, 0);
+            SetSizes(pool, size, capacity);
+            pool.SendMessage("OnValidate");
+            Assert.Equal((wantSize, wantCapacity), (pool.InitialSize, pool.Capacity));
+        }
+    }
+}
