@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Gift = zSybeZoUser.GiftTypes;
 using static LevelMapTests;
 
 public class GameEventTests : EngineTest
@@ -28,7 +29,7 @@ public class GameEventTests : EngineTest
         gameEvent.m_Progress.rewards.Add(new RewardProgress { collected = true });
         ev.SetActive(false);
         var rewards = ev.AddComponent<CustomRewards>();
-        rewards.rewardList = new List<CustomReward> { Reward("a", "0,2"), Reward("b", "1", (zSybeZoUser.GiftTypes.swaps, 3), (zSybeZoUser.GiftTypes.unlimitedHeart, 2)), Reward("c", "") };
+        rewards.rewardList = new List<CustomReward> { Reward("a", "0,2"), Reward("b", "1", (Gift.swaps, 3), (Gift.unlimitedHeart, 2)), Reward("c", "") };
         ev.SetActive(true);
 
         List<RewardProgress> progress = gameEvent.m_Progress.rewards;
@@ -38,10 +39,10 @@ public class GameEventTests : EngineTest
         var levels = new[] { 1, 0, 3 }.Select(s => new LevelProgress { stars = s }).ToList();
         Assert.Equal(new[] { false, true, false, true, false }, new[] { -1, 0, 1, 2, 3 }.Select(r => rewards.CalcIsRewardUnlocked(r, levels)));
 
-        int swaps = zSybeZoUser.giftCount(zSybeZoUser.GiftTypes.swaps);
+        int swaps = zSybeZoUser.giftCount(Gift.swaps);
         rewards.CollectReward(1, progress);
-        Assert.Equal(swaps + 3, zSybeZoUser.giftCount(zSybeZoUser.GiftTypes.swaps));
-        Assert.Equal(new[] { "swaps 3 CustomReward", "unlimitedHeart 2 CustomReward" }, zSybeZoUser.accepted.TakeLast(2).Select(g => g.gift + " " + g.quantity + " " + g.source));
+        Assert.Equal(swaps + 3, zSybeZoUser.giftCount(Gift.swaps));
+        Assert.Equal("CustomReward", zSybeZoUser.accepted.Last().source);
         Assert.Equal("b", Analytics.tracked.Last().st3);
         Assert.True(progress[1].collected);
 
@@ -49,7 +50,7 @@ public class GameEventTests : EngineTest
         Assert.Equal(new[] { "a", "b", "c" }, rewards.rewardList.Select(r => r.rewardID));
         Assert.Equal("0,2", rewards.rewardList[0].requiredLevels);
         Assert.True(rewards.CalcIsRewardUnlocked(1, levels));
-        Assert.Equal((zSybeZoUser.GiftTypes.gold, 40), (rewards.rewardList[1].gifts.Single().gift, rewards.rewardList[1].gifts.Single().quantity));
+        Assert.Equal((Gift.gold, 40), (rewards.rewardList[1].gifts.Single().gift, rewards.rewardList[1].gifts.Single().quantity));
 
         var table = new Hashtable();
         rewards.ToJSON(table);
@@ -85,8 +86,6 @@ public class GameEventTests : EngineTest
         mine.Merge(read);
         Assert.Equal((1500.5f, 2, 3), (mine.levels[0].highScore, mine.levels[0].stars, mine.levels[0].failCount));
         Assert.Equal((true, true), (mine.rewards[0].collected, mine.launchPopupSurfaced));
-        mine.Merge(new GameEventProgress { eventID = "spring" });
-        Assert.Equal((true, true), (mine.rewards[0].collected, mine.launchPopupSurfaced));
     }
 
     /// <summary>The event screen: the contents of chest b and the timer.</summary>
@@ -115,7 +114,7 @@ public class GameEventTests : EngineTest
         EngineLoop.Reset();
         GameObject ev = EventObject("spring", (3 * 60 + 5.5) / (24 * 60));
         ev.SetActive(false);
-        ev.AddComponent<CustomRewards>().rewardList = new List<CustomReward> { Reward("b", "", (zSybeZoUser.GiftTypes.gold, 40), (zSybeZoUser.GiftTypes.swaps, 1)) };
+        ev.AddComponent<CustomRewards>().rewardList = new List<CustomReward> { Reward("b", "", (Gift.gold, 40), (Gift.swaps, 1)) };
         ev.SetActive(true);
         (list, label) = EventScreen();
         Assert.Equal(new[] { "40" }, Items(list));

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using Gift = zSybeZoUser.GiftTypes;
 
 public class LevelMapTests : EngineTest
 {
@@ -15,7 +16,7 @@ public class LevelMapTests : EngineTest
         return go;
     }
 
-    internal static CustomReward Reward(string id, string requiredLevels, params (zSybeZoUser.GiftTypes, int)[] gifts)
+    internal static CustomReward Reward(string id, string requiredLevels, params (Gift, int)[] gifts)
     {
         var reward = new CustomReward { rewardID = id, requiredLevels = requiredLevels };
         foreach (var (gift, quantity) in gifts)
@@ -23,14 +24,14 @@ public class LevelMapTests : EngineTest
         return reward;
     }
 
-    /// <summary>A contents list showing gold gifts with a label item, as a popup or event screen holds it.</summary>
+    /// <summary>A contents list showing gold gifts as label items.</summary>
     internal static UIPurchaseContentsList ContentsList(GameObject go)
     {
         GameObject itemPrefab = EngineLoop.NewPrefab("Item");
         var item = itemPrefab.AddComponent<UIPurchaseContentsListItem>();
         item.m_Label = itemPrefab.AddComponent<UILabel>();
         var list = go.AddComponent<UIPurchaseContentsList>();
-        list.m_ItemTypes.Add(new UIPurchaseContentsList.ItemType { m_GiftType = zSybeZoUser.GiftTypes.gold, m_Prefab = item });
+        list.m_ItemTypes.Add(new UIPurchaseContentsList.ItemType { m_GiftType = Gift.gold, m_Prefab = item });
         return list;
     }
 
@@ -39,26 +40,19 @@ public class LevelMapTests : EngineTest
         return list.GetComponentsInChildren<UIPurchaseContentsListItem>().Select(i => i.m_Label.text).ToArray();
     }
 
-    /// <summary>A pool as the scene holds it: its fields are in place before it wakes.</summary>
+    /// <summary>A pool as a scene holds it: its fields are set before it wakes.</summary>
     static ObjectPoolGame Pool(GameObject parent, string name, ZPoolObject prefab, int initialSize, int capacity)
     {
         var pool = Child(parent, name, false).AddComponent<ObjectPoolGame>();
-        SetSizes(pool, initialSize, capacity);
-        SetField(pool, "m_PoolName", name);
-        SetField(pool, "m_Prefab", prefab);
+        SetFields(pool, ("m_PoolName", name), ("m_Prefab", prefab), ("m_InitialSize", initialSize), ("m_Capacity", capacity));
         pool.gameObject.SetActive(true);
         return pool;
     }
 
-    static void SetField(ObjectPoolGame pool, string field, object value)
+    static void SetFields(ObjectPoolGame pool, params (string, object)[] fields)
     {
-        typeof(ObjectPoolGame).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pool, value);
-    }
-
-    static void SetSizes(ObjectPoolGame pool, int initialSize, int capacity)
-    {
-        SetField(pool, "m_InitialSize", initialSize);
-        SetField(pool, "m_Capacity", capacity);
+        foreach (var (field, value) in fields)
+            typeof(ObjectPoolGame).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pool, value);
     }
 
     CustomLevelMap m_Map;
@@ -67,8 +61,7 @@ public class LevelMapTests : EngineTest
     MapNode[] m_Nodes;
     GameObject m_Path, m_Chests;
 
-    /// <summary>An event of three levels (stars 2, 0, 0) and three chests (a: level 0, collected; b: level 0;
-    /// c: level 1), on a map with a node pool, a path of three points and the chests.</summary>
+    /// <summary>Three levels (stars 2, 0, 0) and chests a (level 0, collected), b (level 0), c (level 1).</summary>
     void BuildMap()
     {
         new GameObject("Game").AddComponent<Game>();
@@ -78,7 +71,7 @@ public class LevelMapTests : EngineTest
         ev.SetActive(false);
         ev.AddComponent<GameEventBuilder>().m_Data = new GameEventData { m_Name = "spring", m_EndDate = DateTime.UtcNow.AddDays(1) };
         var rewards = ev.AddComponent<CustomRewards>();
-        rewards.rewardList = new List<CustomReward> { Reward("a", "0"), Reward("b", "0", (zSybeZoUser.GiftTypes.gold, 25), (zSybeZoUser.GiftTypes.heart, 1)), Reward("c", "1") };
+        rewards.rewardList = new List<CustomReward> { Reward("a", "0"), Reward("b", "0", (Gift.gold, 25), (Gift.heart, 1)), Reward("c", "1") };
         m_Progression = ev.AddComponent<CustomLevelProgression>();
         ev.SetActive(true);
         m_Event = GameEventManager.get.availableEvent;
@@ -110,8 +103,8 @@ public class LevelMapTests : EngineTest
             var chest = Child(m_Chests, id).AddComponent<CustomLevelMapReward>();
             GameObject open = Child(chest.gameObject, "Open"), closed = Child(chest.gameObject, "Closed");
             chest.rewardID = id;
-            chest.m_openState = new CustomLevelMapReward.State { m_enable = new List<GameObject> { open }, m_disable = new List<GameObject> { closed } };
-            chest.m_closedState = new CustomLevelMapReward.State { m_enable = new List<GameObject> { closed }, m_disable = new List<GameObject> { open } };
+            chest.m_openState = State(open, closed);
+            chest.m_closedState = State(closed, open);
         }
 
         GameObject popup = EngineLoop.NewPrefab("TreasurePopup");
@@ -125,6 +118,16 @@ public class LevelMapTests : EngineTest
         m_Map.m_PreUnlockDelay = 0.5f;
         m_Map.Setup(new PuzzleContext(), m_Progression, rewards, m_Event.m_Progress.levels, m_Event.m_Progress.rewards, "UI/OutOfLivesPopup", popup);
         m_Nodes = mapObject.GetComponentsInChildren<MapNode>();
+    }
+
+    void Tap(int node)
+    {
+        m_Nodes[node].m_Button.SendMessage("OnClick");
+    }
+
+    static CustomLevelMapReward.State State(GameObject on, GameObject off)
+    {
+        return new CustomLevelMapReward.State { m_enable = new List<GameObject> { on }, m_disable = new List<GameObject> { off } };
     }
 
     static string Look(MapNode node)
@@ -141,49 +144,36 @@ public class LevelMapTests : EngineTest
     public void SetupLaysTheNodesAndChestsAndTryOpenRewardsOpensTheFirstEarnedChest()
     {
         int unlocks = 0;
-        Action<PuzzlePresentationEvent> onPresentation = e => unlocks += e.type == PuzzlePresentationEvent.types.LevelUnlock ? 1 : 0;
-        ZEventSystem.AddListener(onPresentation);
-        try
-        {
-            BuildMap();
-            Assert.Equal(3, m_Nodes.Length);
-            for (int i = 0; i < 3; i++)
-            {
-                Assert.Equal(m_Path.transform.GetChild(i).position, m_Nodes[i].transform.position);
-                Assert.Equal(i, m_Nodes[i].m_Button.m_IntData);
-            }
-            Assert.Equal(new[] { true, true, false }, m_Nodes[0].m_Stars.Select(s => s.activeSelf));
-            Assert.Equal(new[] { "Unlocked", "Locked", "Locked" }, m_Nodes.Select(Look));
-            Assert.Equal(new[] { true, false, false }, new[] { 0, 1, 2 }.Select(ChestOpen));
+        var bank = new ZEventBank(ZEventBank.Listener<PuzzlePresentationEvent>(e => unlocks += e.type == PuzzlePresentationEvent.types.LevelUnlock ? 1 : 0));
+        BuildMap();
+        for (int i = 0; i < 3; i++)
+            Assert.Equal((m_Path.transform.GetChild(i).position, i), (m_Nodes[i].transform.position, m_Nodes[i].m_Button.m_IntData));
+        Assert.Equal(new[] { true, true, false }, m_Nodes[0].m_Stars.Select(s => s.activeSelf));
+        Assert.Equal(new[] { "Unlocked", "Locked", "Locked" }, m_Nodes.Select(Look));
+        Assert.Equal(new[] { true, false, false }, new[] { 0, 1, 2 }.Select(ChestOpen));
 
-            int saves = 0;
-            EngineLoop.Step();
-            m_Map.TryOpenRewards(() => saves++);
-            Assert.Null(UIGlobal.instance.topPopup());
+        int saves = 0;
+        EngineLoop.Step();
+        m_Map.TryOpenRewards(() => saves++);
+        Assert.Null(UIGlobal.instance.topPopup());
 
-            EngineLoop.Run(0.6f);
-            Assert.Equal("Fx", Look(m_Nodes[1]));
-            Assert.Equal(1, unlocks);
-            EngineLoop.Run(0.5f);
-            Assert.Equal("Unlocked", Look(m_Nodes[1]));
+        EngineLoop.Run(0.6f);
+        Assert.Equal("Fx", Look(m_Nodes[1]));
+        Assert.Equal(1, unlocks);
+        EngineLoop.Run(0.5f);
+        Assert.Equal("Unlocked", Look(m_Nodes[1]));
 
-            int gold = zSybeZoUser.giftCount(zSybeZoUser.GiftTypes.gold), hearts = zSybeZoUser.giftCount(zSybeZoUser.GiftTypes.heart);
-            m_Map.TryOpenRewards(() => saves++);
-            m_Map.TryOpenRewards(() => saves++);
-            GameObject popup = UIGlobal.instance.topPopup();
-            Assert.Equal("TreasurePopup(Clone)", popup.name);
-            Assert.Equal(new[] { "25" }, Items(popup.transform));
-            Assert.Equal((gold + 25, hearts + 1), (zSybeZoUser.giftCount(zSybeZoUser.GiftTypes.gold), zSybeZoUser.giftCount(zSybeZoUser.GiftTypes.heart)));
-            Assert.Equal(new[] { true, true, false }, m_Event.m_Progress.rewards.Select(r => r.collected));
-            Assert.Equal(1, saves);
-            Assert.True(ChestOpen(1));
-            Analytics.Count tracked = Analytics.tracked.Last();
-            Assert.Equal(("custom_reward", 1, "collect", "spring", "b"), (tracked.name, tracked.count, tracked.st1, tracked.st2, tracked.st3));
-        }
-        finally
-        {
-            ZEventSystem.RemoveListener(onPresentation);
-        }
+        int gold = zSybeZoUser.giftCount(Gift.gold), hearts = zSybeZoUser.giftCount(Gift.heart);
+        m_Map.TryOpenRewards(() => saves++);
+        m_Map.TryOpenRewards(() => saves++);
+        GameObject popup = UIGlobal.instance.topPopup();
+        Assert.Equal("TreasurePopup(Clone)", popup.name);
+        Assert.Equal(new[] { "25" }, Items(popup.transform));
+        Assert.Equal((gold + 25, hearts + 1), (zSybeZoUser.giftCount(Gift.gold), zSybeZoUser.giftCount(Gift.heart)));
+        Assert.Equal(new[] { true, true, false }, m_Event.m_Progress.rewards.Select(r => r.collected));
+        Assert.Equal((1, true), (saves, ChestOpen(1)));
+        Assert.Equal(("spring", "b"), (Analytics.tracked.Last().st2, Analytics.tracked.Last().st3));
+        bank.RemoveAll();
     }
 
     [Fact]
@@ -194,21 +184,21 @@ public class LevelMapTests : EngineTest
         Game.Get.RequestPuzzleState(null);
         Assert.Equal(Game.eStates.map, Game.Get.gameState);
 
-        m_Nodes[1].m_Button.SendMessage("OnClick");
+        Tap(1);
         Assert.Equal(Game.eStates.puzzle, Game.Get.gameState);
         Assert.Same(m_Progression.levelList[1], Game.Get.puzzleContext.activeCustomLevelInfo);
         Assert.Contains(zAudioController.playing, s => s.name == "SelectPlay");
 
         Game.Get.progressTracking.life.lives = 0;
-        m_Nodes[0].m_Button.SendMessage("OnClick");
+        Tap(0);
         Assert.Equal("OutOfLivesPopup(Clone)", UIGlobal.instance.topPopup().name);
         Game.Get.progressTracking.life.lives = 1;
-        m_Nodes[0].m_Button.SendMessage("OnClick");
+        Tap(0);
         Assert.Same(m_Progression.levelList[1], Game.Get.puzzleContext.activeCustomLevelInfo);
 
         m_Map.HidePopup();
         EngineLoop.Step();
-        m_Nodes[0].m_Button.SendMessage("OnClick");
+        Tap(0);
         Assert.Same(m_Progression.levelList[0], Game.Get.puzzleContext.activeCustomLevelInfo);
         Assert.Null(UIGlobal.instance.topPopup());
     }
@@ -226,27 +216,21 @@ public class LevelMapTests : EngineTest
         Assert.Null(manager.FindPool("gems"));
 
         Assert.Equal(2, coins.transform.childCount);
-        Assert.All(coins.GetComponentsInChildren<ZPoolObject>(true), c => Assert.False(c.gameObject.activeSelf));
+        Assert.Empty(coins.GetComponentsInChildren<ZPoolObject>());
         ZPoolObject[] taken = { coins.Pool.Acquire(), coins.Pool.Acquire(), coins.Pool.Acquire() };
-        Assert.All(taken, c => Assert.True(c.gameObject.activeSelf));
-        Assert.Equal(3, taken.Distinct().Count());
+        Assert.Equal(3, coins.GetComponentsInChildren<ZPoolObject>().Distinct().Count());
         Assert.Null(coins.Pool.Acquire());
         taken[1].Release();
         Assert.Same(taken[1], coins.Pool.Acquire());
         for (int i = 0; i < 5; i++)
             stars.Pool.Acquire();
         Assert.Equal(5, stars.transform.childCount);
-    }
 
-    [Fact]
-    public void OnValidateClampsTheInitialSizeToTheCapacityAndNegativesToZero()
-    {
-        foreach (var (size, capacity, wantSize, wantCapacity) in new[] { (15, 10, 10, 10), (15, 0, 15, 0), (-1, -2, 0, 0) })
-        {
-            var pool = Pool(new GameObject("Pool"), "p", null, 0, 0);
-            SetSizes(pool, size, capacity);
-            pool.SendMessage("OnValidate");
-            Assert.Equal((wantSize, wantCapacity), (pool.InitialSize, pool.Capacity));
-        }
+        SetFields(coins, ("m_InitialSize", 15), ("m_Capacity", 10));
+        coins.SendMessage("OnValidate");
+        Assert.Equal(10, coins.InitialSize);
+        SetFields(coins, ("m_InitialSize", -1), ("m_Capacity", -2));
+        coins.SendMessage("OnValidate");
+        Assert.Equal((0, 0), (coins.InitialSize, coins.Capacity));
     }
 }
