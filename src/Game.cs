@@ -36,10 +36,26 @@ public class Game : MonoBehaviour
 
 	public bool puzzleRoundInProgress { get; private set; }
 
+	public ProgressTracking progressTracking
+	{
+		get;
+		private set;
+	}
+
+	/// <summary>
+	/// The context of the puzzle asked for last: the level to play and where it comes from.
+	/// </summary>
+	public PuzzleContext puzzleContext
+	{
+		get;
+		private set;
+	}
+
 	void Awake()
 	{
 		ms_Instance = this;
 		gameState = eStates.boot;
+		progressTracking = new ProgressTracking();
 		ZEventSystem.AddListener<GameRequestStateEvent>(OnGameRequestStateEvent);
 		ZEventSystem.AddListener<PuzzleRoundStartEvent>(OnPuzzleRoundStartEvent);
 		ZEventSystem.AddListener<PuzzleRoundOverEvent>(OnPuzzleRoundOverEvent);
@@ -77,9 +93,21 @@ public class Game : MonoBehaviour
 		puzzleRoundInProgress = false;
 	}
 
+	/// <summary>
+	/// Keeps the context and asks to enter the puzzle state.
+	/// </summary>
+	public void RequestPuzzleState(PuzzleContext context)
+	{
+		puzzleContext = context;
+		ZEventSystem.Raise(new GameRequestStateEvent(eStates.puzzle));
+	}
+
+	/// <summary>
+	/// The puzzle needs a context to play.
+	/// </summary>
 	bool CanEnter(eStates eState)
 	{
-		return eState != eStates.none;
+		return eState != eStates.none && (eState != eStates.puzzle || puzzleContext != null);
 	}
 
 	/// <summary>
