@@ -102,31 +102,45 @@ namespace UnityEngine
             return copy;
         }
 
-        static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
+        /// <summary>Copies what Unity serializes: an engine component's state, a script's public and [SerializeField]
+        /// fields; serializable data is copied anew, and references into the copied hierarchy point at the copies.</summary>
+        static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth = 0)
         {
-            for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+            bool engine = from.GetType().Assembly == typeof(Object).Assembly;
+            for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    f.SetValue(to, Remap(f.GetValue(from), map));
+                    if (engine || (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized)
+                        f.SetValue(to, Remap(f.GetValue(from), map, depth));
             if (from is Behaviour b)
                 ((Behaviour)to).m_Enabled = b.m_Enabled;
         }
 
-        static object Remap(object value, Dictionary<Object, Object> map)
+        static object Remap(object value, Dictionary<Object, Object> map, int depth)
         {
             if (value is Object o)
                 return map.TryGetValue(o, out Object mapped) ? mapped : o;
-            if (value is Array a && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))
+            Type type = value?.GetType();
+            if (value == null || type.IsPrimitive || type.IsEnum || value is string || depth > 10)
+                return value;
+            if (value is Array a)
             {
                 var copy = (Array)a.Clone();
                 for (int i = 0; i < copy.Length; i++)
-                    copy.SetValue(Remap(copy.GetValue(i), map), i);
+                    copy.SetValue(Remap(copy.GetValue(i), map, depth + 1), i);
                 return copy;
             }
-            if (value is IList list && value.GetType().IsGenericType && typeof(Object).IsAssignableFrom(value.GetType().GetGenericArguments()[0]))
+            if (value is IList list && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
-                var copy = (IList)Activator.CreateInstance(value.GetType());
+                var copy = (IList)Activator.CreateInstance(type);
                 foreach (object item in list)
-                    copy.Add(Remap(item, map));
+                    copy.Add(Remap(item, map, depth + 1));
+                return copy;
+            }
+            if (type.IsSerializable && !type.IsValueType && type.Assembly != typeof(object).Assembly
+                && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+            {
+                object copy = Activator.CreateInstance(type, true);
+                CopyFields(value, copy, map, depth + 1);
                 return copy;
             }
             return value;
