@@ -103,9 +103,13 @@ namespace UnityEngine
         /// <summary>Empties the scene and sets the clock back: a new run of the game.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in ms_Objects.ToArray())
-                if (go.transform.parent == null)
-                    DestroyNow(go);
+            // What an OnDestroy builds during the reset goes too.
+            for (int pass = 0; pass < 3 && ms_Objects.Count > 0; pass++)
+                foreach (GameObject go in ms_Objects.ToArray())
+                    if (go.transform.parent == null)
+                        DestroyNow(go);
+            foreach (GameObject go in ms_Objects)
+                go.m_Destroyed = true;
             ms_Objects.Clear();
             ms_Behaviours.Clear();
             ms_Coroutines.Clear();

@@ -136,7 +136,7 @@ namespace UnityEngine
                     copy.Add(Remap(item, map, depth + 1));
                 return copy;
             }
-            if (type.IsSerializable && !type.IsValueType && type.Assembly != typeof(object).Assembly
+            if (type.IsDefined(typeof(SerializableAttribute), false) && !type.IsValueType && type.Assembly != typeof(object).Assembly
                 && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
             {
                 object copy = Activator.CreateInstance(type, true);
