@@ -16,6 +16,16 @@ public class Game : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The project's quality levels, lowest first, as Unity's quality settings list them.
+	/// </summary>
+	public enum eQuality
+	{
+		low,
+		normal,
+		high,
+	}
+
+	/// <summary>
 	/// The splash screen shown while the game boots.
 	/// </summary>
 	public GameObject m_Splash;
@@ -32,6 +42,16 @@ public class Game : MonoBehaviour
 	{
 		get;
 		private set;
+	}
+
+	public bool puzzleRoundInProgress { get; private set; }
+
+	/// <summary>
+	/// The engine's quality level in use, read as the game's; levels past the last count as the highest.
+	/// </summary>
+	public static eQuality qualityLevel
+	{
+		get { return (eQuality)Mathf.Min(QualitySettings.GetQualityLevel(), (int)eQuality.high); }
 	}
 
 	void Awake()

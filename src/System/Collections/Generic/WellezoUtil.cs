@@ -1,4 +1,3 @@
-using Wellezo.Dravalin;
 using System.Text;
 using System;
 using System.Collections.Generic;
