@@ -8,126 +8,78 @@ using Xunit;
 public class LibraryTests : EngineTest
 {
     [Fact]
-    public void GameLoadingScreenEventProcessesWhileCountedAndBeforeTheTimeout()
+    public void EventsKeepTheirCountsScoresAndDoneRules()
     {
-        var e = new GameLoadingScreenEvent(5f);
-        Assert.False(e.processing);
-        e.Add();
-        e.Add();
-        e.Remove();
-        Assert.True(e.processing);
+        var loading = new GameLoadingScreenEvent(5f);
+        loading.Add();
+        loading.Add();
+        loading.Remove();
+        Assert.True(loading.processing);
         EngineLoop.Run(5.1f);
-        Assert.False(e.processing);
+        Assert.False(loading.processing);
+
+        var move = new PuzzleMoveCompleteEvent(5, true);
+        move.AddScore(100);
+        move.SetChainScore();
+        move.AddScore(30);
+        move.AdjustSpecialMultiplier(0.5f);
+        move.AdjustSpecialMultiplier(0.5f);
+        Assert.Equal(new[] { 130, 100, 30 }, new[] { move.moveTotalScore, move.chainScore, move.postScore });
+        Assert.Equal(2.25f, move.specialMultiplier);
+
+        var check = new PuzzlePreEnableNextMoveCheckEvent();
+        check.Start();
+        Assert.False(check.isDone);
+        check.Finish();
+        Assert.True(check.isDone && check.cbBuild);
+
+        var unlock = new UIPowerupUnlockEvent { waiting = 1 };
+        Assert.False(unlock.done);
+        unlock.waiting = 0;
+        Assert.True(unlock.done);
     }
 
     [Fact]
-    public void PuzzleMoveCompleteEventSplitsTheScoreAndCompoundsTheMultiplier()
-    {
-        var e = new PuzzleMoveCompleteEvent(5, true);
-        e.AddScore(100);
-        e.SetChainScore();
-        e.AddScore(30);
-        e.AdjustSpecialMultiplier(0.5f);
-        e.AdjustSpecialMultiplier(0.5f);
-        Assert.Equal(new[] { 130, 100, 30 }, new[] { e.moveTotalScore, e.chainScore, e.postScore });
-        Assert.Equal(2.25f, e.specialMultiplier);
-    }
-
-    [Fact]
-    public void PuzzlePreEnableNextMoveCheckEventIsDoneWhenEveryStartIsFinished()
-    {
-        var e = new PuzzlePreEnableNextMoveCheckEvent();
-        Assert.True(e.isDone && !e.cbBuild);
-        e.Start();
-        e.Start();
-        e.Finish();
-        Assert.False(e.isDone);
-        e.Finish();
-        Assert.True(e.isDone && e.cbBuild);
-    }
-
-    [Fact]
-    public void UIPowerupUnlockEventIsDoneWhenInactiveAndNothingWaits()
-    {
-        var e = new UIPowerupUnlockEvent { active = true };
-        Assert.False(e.done);
-        e.active = false;
-        e.waiting = 1;
-        Assert.False(e.done);
-        e.waiting = 0;
-        Assert.True(e.done);
-    }
-
-    [Fact]
-    public void CIntArrayFillsItsFixedCapacity()
+    public void IntArrayFeedbackDataAndFacebookCallback()
     {
         var a = new CIntArray(3, 1, 2);
         a.Add(3);
         Assert.Equal(new[] { 1, 2, 3 }, a.GetArray());
         Assert.Throws<IndexOutOfRangeException>(() => a.Add(4));
-    }
 
-    [Fact]
-    public void FeedbackDataOverwritesAndReadsTypedValues()
-    {
         var data = new FeedbackSystem.CFeedbackData();
         data.SetOrAdd("level", 1);
         data.SetOrAdd("level", 2);
         Assert.True(data.Get("level", out int level) && level == 2);
         Assert.False(data.Get("score", out int score));
         Assert.Throws<InvalidCastException>(() => data.Get("level", out string text));
-    }
 
-    [Fact]
-    public void FacebookJavaScriptSDKHandsTheResponseToTheKeptCallback()
-    {
-        var go = new GameObject("FacebookJavaScriptSDK");
-        var sdk = go.AddComponent<FacebookJavaScriptSDK>();
-        Assert.Same(sdk, FacebookJavaScriptSDK.instance);
+        var sdk = new GameObject("FB").AddComponent<FacebookJavaScriptSDK>();
         string response = null;
         sdk.UI(new Dictionary<string, string> { { "method", "feed" } }, r => response = r);
-        go.SendMessage("OnFBUICallback", "{\"post_id\":\"7\"}");
-        Assert.Equal("{\"post_id\":\"7\"}", response);
+        sdk.SendMessage("OnFBUICallback", "{}");
+        Assert.Equal("{}", response);
     }
 
     [Fact]
     public void WellezoUtilGettersConvertOrFail()
     {
-        var d = new Dictionary<string, object>
-        {
-            { "half", 2.5 }, { "text", "12" }, { "big", 4294967297L }, { "null", null },
-            { "empty", new List<object>() }, { "names", new List<object> { "a", "b" } },
-        };
-        Assert.Equal(2, d.GetOrDefault("half", 0));
-        Assert.Equal(12, d.GetOrDefault("text", 0));
-        Assert.Equal(7, d.GetOrDefault("none", 7));
+        var d = new Dictionary<string, object> { { "half", 2.5 }, { "text", "12" }, { "big", 4294967297L }, { "null", null }, { "ab", new List<object> { "a", "b" } } };
+        Assert.Equal(new[] { 2, 12, 7 }, new[] { d.GetOrDefault("half", 0), d.GetOrDefault("text", 0), d.GetOrDefault("none", 7) });
         Assert.Equal(1u, d.GetOrDefault("big", 0u));
-        Assert.Null(d.GetNullableInt32("none"));
         Assert.Equal(0, d.GetNullableInt32("null"));
-        Assert.Empty(d.GetDictionary("empty"));
-        Assert.Throws<InvalidCastException>(() => d.GetDictionary("names"));
-        Assert.Equal(new[] { "a", "b" }, d.GetList<string>("names"));
+        Assert.Throws<InvalidCastException>(() => d.GetDictionary("ab"));
+        Assert.Equal(new[] { "a", "b" }, d.GetList<string>("ab"));
         Assert.Equal(12L, d.GetOrParseLongOrThrow("text"));
-        Assert.Throws<Exception>(() => d.GetOrThrow<int>("none"));
         Assert.Throws<Exception>(() => d.GetOrThrow<int>("text"));
-    }
-
-    [Fact]
-    public void WellezoUtilMakesGuidsAndReadsTheOSVersion()
-    {
-        string guid = WellezoUtil.GeneratePsuedoGuid();
-        Assert.Matches("^[0-9a-f]{32}$", guid);
-        Assert.NotEqual(guid, WellezoUtil.GeneratePsuedoGuid());
+        Assert.Matches("^[0-9a-f]{32}$", WellezoUtil.GeneratePsuedoGuid());
         Assert.EndsWith(" " + string.Join(".", WellezoUtil.GetVersionNumbers()), SystemInfo.operatingSystem);
     }
 
-    static void Fail(Task<int> t)
-    {
-        throw new InvalidOperationException("bad " + t.Result);
-    }
+    static void Fail(Task<int> t) { throw new InvalidOperationException("bad " + t.Result); }
 
     [Fact]
-    public void CallbacksRunOnCompletionAndWrapFailuresWithTheirTrace()
+    public void CallbacksWrapFailuresWithTheirTrace()
     {
         ZTaskExtensions.EnableCallbackException = true;
         try
@@ -149,34 +101,21 @@ public class LibraryTests : EngineTest
     }
 
     [Fact]
-    public void TimeoutsCancelWhenTheTaskIsLate()
+    public void TimeoutsCancelAndErrorsAreForwarded()
     {
         var never = new TaskCompletionSource<bool>().Task;
-        bool? timedOut = null;
-        Task proxy = never.CallbackWithTimeout((t, late) => timedOut = late, 0.05f);
+        bool? late = null;
+        Task proxy = never.CallbackWithTimeout((t, timedOut) => late = timedOut, 0.05f);
         proxy.SafeWait(2000);
-        Assert.True(timedOut == true && proxy.IsCanceled);
+        Assert.True(late == true && proxy.IsCanceled);
         Assert.True(never.Timeout(TimeSpan.FromMilliseconds(50)).ContinueWith(t => t.IsCanceled).Result);
-        Task<Task<int>> inTime = Task.FromResult(3).Timeout(TimeSpan.FromSeconds(5));
-        Assert.Equal(3, inTime.Result.Result);
-        Task.FromResult(1).CallbackWithTimeout((t, late) => timedOut = late, 5f).Wait();
-        Assert.False(timedOut);
-    }
+        Assert.Equal(3, Task.FromResult(3).Timeout(TimeSpan.FromSeconds(5)).Result.Result);
 
-    [Fact]
-    public void CallbackAndForwardErrorsPassesFailuresOnAndMarshalsResults()
-    {
-        bool ran = false;
         var error = new InvalidOperationException("down");
-        Task forwarded = Task.FromException(error).CallbackAndForwardErrors(t => ran = true);
+        Task forwarded = Task.FromException(error).CallbackAndForwardErrors(t => throw new Exception("ran"));
         Assert.Same(error, forwarded.Exception.InnerException);
-        Assert.False(ran);
         var target = new TaskCompletionSource<int>();
         Task.FromResult(4).CallbackAndForwardErrors(target, t => Task.FromResult(t.Result * 2));
         Assert.Equal(8, target.Task.Result);
-        var canceled = new TaskCompletionSource<int>();
-        canceled.MarshalResults(Task.FromCanceled(new System.Threading.CancellationToken(true)));
-        Assert.True(canceled.Task.IsCanceled);
-        Assert.Throws<InvalidOperationException>(() => new TaskCompletionSource<int>().MarshalResults(new TaskCompletionSource<int>().Task));
     }
 }

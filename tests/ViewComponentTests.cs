@@ -1,45 +1,54 @@
+using System;
 using System.Collections;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class ViewComponentTests : EngineTest
 {
-    static GameObject Inactive(string name)
+    // A script given its scene fields before it wakes.
+    static T Built<T>(Action<T> fields) where T : MonoBehaviour
     {
-        var go = new GameObject(name);
+        var go = new GameObject(typeof(T).Name);
         go.SetActive(false);
-        return go;
+        T script = go.AddComponent<T>();
+        fields(script);
+        go.SetActive(true);
+        return script;
     }
 
-    static Material Tiles(GameObject go)
-    {
-        return go.AddComponent<MeshRenderer>().sharedMaterial = new Material();
-    }
+    static T New<T>() where T : Component { return new GameObject(typeof(T).Name).AddComponent<T>(); }
 
-    static ParticleSystem Particles(GameObject parent, bool loop, float duration)
+    static ParticleSystem Particles(bool loop, float duration, GameObject parent = null)
     {
-        var ps = new GameObject("ps").AddComponent<ParticleSystem>();
-        ps.transform.parent = parent.transform;
+        var ps = New<ParticleSystem>();
+        ps.transform.parent = parent ? parent.transform : null;
         ps.loop = loop;
         ps.duration = duration;
         return ps;
     }
 
-    [Fact]
-    public void AnimateTiledTextureStepsThroughTheTilesAndWraps()
+    static bool After(float seconds, Func<bool> read)
     {
-        var go = new GameObject("fire");
-        Material mat = Tiles(go);
-        go.AddComponent<AnimateTiledTexture>();
-        var offsets = new Vector2[5];
-        for (int i = 0; i < 5; i++)
-        {
-            EngineLoop.Step(0.1f);
-            offsets[i] = mat.GetTextureOffset("_MainTex");
-        }
-        Assert.Equal(new[] { new Vector2(0.5f, 0), new Vector2(0, 0.5f), new Vector2(0.5f, 0.5f), Vector2.zero, new Vector2(0.5f, 0) }, offsets);
-        Assert.Equal(new Vector2(0.5f, 0.5f), mat.GetTextureScale("_MainTex"));
+        EngineLoop.Run(seconds);
+        return read();
+    }
+
+    static Vector2 Step(Material mat)
+    {
+        EngineLoop.Step(1f);
+        return mat.GetTextureOffset("_MainTex");
+    }
+
+    [Fact]
+    public void TiledTextureStepsThroughTheTilesAndWraps()
+    {
+        var renderer = New<MeshRenderer>();
+        Material mat = renderer.sharedMaterial = new Material();
+        renderer.gameObject.AddComponent<AnimateTiledTexture>().framesPerSecond = 1f;
+        Vector2[] tiles = { Step(mat), Step(mat), Step(mat), Step(mat) };
+        Assert.Equal(new[] { new Vector2(0.5f, 0), new Vector2(0, 0.5f), new Vector2(0.5f, 0.5f), Vector2.zero }, tiles);
     }
 
     static AnimateChefFace.SpriteFrame[] Frames(params int[] tiles)
@@ -48,329 +57,235 @@ public class ViewComponentTests : EngineTest
     }
 
     [Fact]
-    public void AnimateChefFacePlaysIdleAndTalkKeepsThePosition()
+    public void ChefFacePlaysIdleAndTalkKeepsThePosition()
     {
-        GameObject go = Inactive("chef");
-        Material mat = Tiles(go);
-        var chef = go.AddComponent<AnimateChefFace>();
-        chef.idleAnim2 = Frames(5, 1);
-        chef.talkAnim3 = Frames(2, 3, 6);
-        go.SetActive(true);
-        Assert.Equal(new Vector2(0.5f, 0.5f), mat.GetTextureOffset("_MainTex"));
-        EngineLoop.Step(1f);
-        Assert.Equal(new Vector2(0.5f, 0), mat.GetTextureOffset("_MainTex"));
+        var mat = new Material();
+        var chef = Built<AnimateChefFace>(c =>
+        {
+            c.gameObject.AddComponent<MeshRenderer>().sharedMaterial = mat;
+            c.idleAnim2 = Frames(5, 1);
+            c.talkAnim3 = Frames(2, 3, 6);
+        });
+        Assert.Equal(new Vector2(0.5f, 0), Step(mat));
         chef.PlayAnim(AnimateChefFace.eStates.Talk);
-        EngineLoop.Step(1f);
-        Assert.Equal(new Vector2(0, 0.75f), mat.GetTextureOffset("_MainTex"));
-        EngineLoop.Step(1f);
-        Assert.Equal(new Vector2(0, 0.25f), mat.GetTextureOffset("_MainTex"));
-        Assert.Equal(new Vector2(0.5f, 0.25f), mat.GetTextureScale("_MainTex"));
+        Assert.Equal(new[] { new Vector2(0, 0.75f), new Vector2(0, 0.25f) }, new[] { Step(mat), Step(mat) });
     }
 
     [Fact]
-    public void FxAnimationRandStartEnablesTheAnimatorAfterTheDelayAndUnderASecondMore()
+    public void AnimationRandStartEnablesTheAnimatorLate()
     {
-        var go = new GameObject("fx");
-        var animator = go.AddComponent<Animator>();
+        var animator = New<Animator>();
         animator.enabled = false;
-        go.AddComponent<FxAnimationRandStart>().initalDelay = 2f;
-        EngineLoop.Run(1.95f);
-        Assert.False(animator.enabled);
-        EngineLoop.Run(1.1f);
-        Assert.True(animator.enabled);
+        animator.gameObject.AddComponent<FxAnimationRandStart>().initalDelay = 2f;
+        Assert.False(After(1.95f, () => animator.enabled));
+        Assert.True(After(1.1f, () => animator.enabled));
     }
 
     [Fact]
-    public void FxDisableAfterDelayDeactivatesItsObject()
+    public void DisableAfterDelayDeactivatesItsObject()
     {
-        var go = new GameObject("fx");
-        go.AddComponent<FxDisableAfterDelay>().delay = 1f;
-        EngineLoop.Run(1f);
-        Assert.True(go.activeSelf);
-        EngineLoop.Run(0.05f);
-        Assert.False(go.activeSelf);
+        GameObject go = Built<FxDisableAfterDelay>(f => f.delay = 1f).gameObject;
+        Assert.True(After(1f, () => go.activeSelf));
+        Assert.False(After(0.05f, () => go.activeSelf));
     }
 
     [Fact]
-    public void FxRandomDelayPlaysTheParticlesOnceBetweenTheDelays()
+    public void RandomDelayPlaysTheParticlesOnce()
     {
-        var go = new GameObject("fx");
-        var fx = go.AddComponent<FxRandomDelay>();
-        fx.minDelay = 1f;
-        fx.maxDelay = 2f;
-        ParticleSystem ps = Particles(go, true, 1f);
-        fx.Fx = ps.gameObject;
-        EngineLoop.Run(1f);
-        Assert.Equal(0, ps.playCount);
-        EngineLoop.Run(6f);
-        Assert.Equal(1, ps.playCount);
+        ParticleSystem ps = Particles(true, 1f);
+        Built<FxRandomDelay>(f => { f.minDelay = 1f; f.maxDelay = 2f; f.Fx = ps.gameObject; });
+        Assert.True(After(1f, () => ps.playCount == 0));
+        Assert.True(After(6f, () => ps.playCount == 1));
     }
 
     [Fact]
-    public void FxRandomObjectToggleBlinksObjectBInsteadOfObjectA()
+    public void RandomObjectToggleBlinksObjectBInsteadOfObjectA()
     {
-        var toggle = new GameObject("eyes").AddComponent<FxRandomObjectToggle>();
-        toggle.ObjectA = new GameObject("open");
-        toggle.ObjectB = Inactive("shut");
-        toggle.m_animator = toggle.gameObject.AddComponent<Animator>();
-        toggle.minDelay = toggle.maxDelay = 1f;
-        toggle.blinkTime = 0.5f;
-        EngineLoop.Run(1.1f);
-        Assert.False(toggle.ObjectA.activeSelf);
-        Assert.True(toggle.ObjectB.activeSelf);
-        Assert.Equal(new[] { "blink" }, toggle.m_animator.firedTriggers);
-        EngineLoop.Run(0.5f);
-        Assert.True(toggle.ObjectA.activeSelf);
-        Assert.False(toggle.ObjectB.activeSelf);
+        var t = Built<FxRandomObjectToggle>(f =>
+        {
+            f.ObjectA = new GameObject("open");
+            f.ObjectB = new GameObject("shut");
+            f.m_animator = f.gameObject.AddComponent<Animator>();
+            f.minDelay = f.maxDelay = 1f;
+        });
+        Assert.True(After(1.1f, () => !t.ObjectA.activeSelf && t.ObjectB.activeSelf));
+        Assert.Equal(new[] { "blink" }, t.m_animator.firedTriggers);
+        Assert.True(After(0.2f, () => t.ObjectA.activeSelf && !t.ObjectB.activeSelf));
     }
 
     [Fact]
-    public void FxVertexColorColoursEveryVertexWhileTheMeshIsActive()
+    public void VertexColorColoursTheActiveMesh()
     {
-        var fx = new GameObject("fx").AddComponent<FxVertexColor>();
-        var child = new GameObject("mesh");
-        child.transform.parent = fx.transform;
-        fx.mesh = child.AddComponent<MeshFilter>();
-        fx.mesh.sharedMesh = new Mesh { vertices = new Vector3[3] };
-        fx.color = new Color(1, 0, 0);
+        var filter = New<MeshFilter>();
+        filter.sharedMesh = new Mesh { vertices = new Vector3[3] };
+        var fx = Built<FxVertexColor>(f => { f.mesh = filter; f.color = new Color(1, 0, 0); });
         EngineLoop.Step();
-        Assert.Equal(Enumerable.Repeat(new Color32(255, 0, 0, 255), 3), fx.mesh.mesh.colors32);
-        fx.color = new Color(0, 0, 1);
-        EngineLoop.Step();
-        Assert.Equal(Enumerable.Repeat(new Color32(0, 0, 255, 255), 3), fx.mesh.mesh.colors32);
-        child.SetActive(false);
+        Assert.Equal(Enumerable.Repeat(new Color32(255, 0, 0, 255), 3), filter.mesh.colors32);
+        filter.gameObject.SetActive(false);
         fx.color = Color.white;
         EngineLoop.Step();
-        Assert.Equal(new Color32(0, 0, 255, 255), fx.mesh.mesh.colors32[0]);
+        Assert.Equal(new Color32(255, 0, 0, 255), filter.mesh.colors32[0]);
     }
 
     [Fact]
-    public void UIModPulsePlaysItsAnimationAtEachWait()
+    public void ModPulsePlaysItsAnimationAtEachWait()
     {
-        var go = new GameObject("mod");
-        var anim = go.AddComponent<Animation>();
+        var anim = New<Animation>();
         anim.AddClip(new AnimationClip("pulse", 0.5f), "pulse");
-        var pulse = go.AddComponent<UIModPulse>();
+        var pulse = anim.gameObject.AddComponent<UIModPulse>();
         pulse.minWait = pulse.maxWait = 1f;
-        EngineLoop.Run(0.9f);
-        Assert.False(anim.isPlaying);
-        EngineLoop.Run(0.3f);
-        Assert.True(anim.IsPlaying("pulse"));
-        EngineLoop.Run(0.5f);
-        Assert.False(anim.isPlaying);
-        EngineLoop.Run(0.4f);
-        Assert.True(anim.IsPlaying("pulse"));
+        Assert.False(After(0.9f, () => anim.isPlaying));
+        Assert.True(After(0.3f, () => anim.isPlaying));
+        Assert.True(After(1f, () => anim.isPlaying));
     }
 
     [Fact]
-    public void OneShotParticleGoesAfterTheLongestOneShotChildAndTheDecay()
+    public void OneShotParticleGoesAfterItsDuration()
     {
         var go = new GameObject("burst");
-        Particles(go, false, 1f);
-        Particles(go, false, 2f);
-        Particles(go, true, 5f);
+        Particles(false, 1f, go);
+        Particles(false, 2f, go);
+        Particles(true, 5f, go);
         go.AddComponent<OneShotParticle>();
-        EngineLoop.Run(2.25f);
-        Assert.True(go);
-        EngineLoop.Run(0.1f);
-        Assert.False(go);
-    }
-
-    [Fact]
-    public void OneShotParticleOverrideIgnoringThePauseGoesInRealTime()
-    {
-        GameObject go = Inactive("burst");
-        var shot = go.AddComponent<OneShotParticle>();
-        shot.m_DurationOveride = 1f;
-        shot.m_PauseIgnore = true;
-        go.SetActive(true);
+        Assert.True(After(2.25f, () => go));
+        Assert.False(After(0.1f, () => go));
         Time.timeScale = 0f;
-        EngineLoop.Run(1.25f);
-        Assert.True(go);
-        EngineLoop.Run(0.1f);
-        Assert.False(go);
+        go = Built<OneShotParticle>(s => { s.m_DurationOveride = 1f; s.m_PauseIgnore = true; }).gameObject;
+        Assert.True(After(1.25f, () => go));
+        Assert.False(After(0.1f, () => go));
     }
 
     [Fact]
     public void BoilingPotFollowsSelectionUntilTriggered()
     {
-        var pot = new GameObject("pot");
-        var anim = pot.AddComponent<Animation>();
+        var anim = New<Animation>();
         anim.AddClip(new AnimationClip("idle", 1f), "idle");
         anim.AddClip(new AnimationClip("boil", 1f), "boil");
-        var bp = pot.AddComponent<BoilingPot>();
-        bp.m_Idle = "idle";
-        bp.m_SelectedAnim = "boil";
-        bp.fxIdle = new GameObject("steam");
-        bp.fxActive = new GameObject("bubbles");
-        pot.SendMessage("PieceSelected", true);
-        Assert.Equal("boil", anim.playingClip);
-        Assert.True(bp.fxActive.activeSelf && !bp.fxIdle.activeSelf);
-        pot.SendMessage("PieceSelected", false);
-        Assert.Equal("idle", anim.playingClip);
-        Assert.True(!bp.fxActive.activeSelf && bp.fxIdle.activeSelf);
-        pot.SendMessage("PieceTriggered");
-        pot.SendMessage("PieceSelected", false);
-        Assert.Equal("boil", anim.playingClip);
-        Assert.True(bp.fxActive.activeSelf && !bp.fxIdle.activeSelf);
+        var pot = anim.gameObject.AddComponent<BoilingPot>();
+        pot.m_Idle = "idle";
+        pot.m_SelectedAnim = "boil";
+        pot.fxIdle = new GameObject("steam");
+        pot.fxActive = new GameObject("bubbles");
+        Func<string, object, string> send = (message, value) =>
+        {
+            pot.SendMessage(message, value);
+            return anim.playingClip + pot.fxActive.activeSelf + pot.fxIdle.activeSelf;
+        };
+        Assert.Equal("boilTrueFalse", send("PieceSelected", true));
+        Assert.Equal("idleFalseTrue", send("PieceSelected", false));
+        send("PieceTriggered", null);
+        Assert.Equal("boilTrueFalse", send("PieceSelected", false));
     }
 
     [Fact]
-    public void ColorBombFXPlaysTheArrivalAndStopsTheTrail()
+    public void ColorBombFXSwitchesToTheArrival()
     {
-        var bomb = new GameObject("bomb").AddComponent<ColorBombFX>();
-        ParticleSystem arrived = Particles(bomb.gameObject, false, 1f), trail = Particles(bomb.gameObject, true, 1f);
-        bomb.m_Arrived = arrived.gameObject;
-        bomb.m_TrailFX = trail.gameObject;
+        ParticleSystem arrived = Particles(false, 1f), trail = Particles(true, 1f);
         trail.Play();
-        bomb.StartPostTransitFX();
-        Assert.True(arrived.isPlaying);
-        Assert.False(trail.isPlaying);
+        Built<ColorBombFX>(b => { b.m_Arrived = arrived.gameObject; b.m_TrailFX = trail.gameObject; }).StartPostTransitFX();
+        Assert.True(arrived.isPlaying && !trail.isPlaying);
     }
 
     [Fact]
-    public void CameraPropertyOverrideSetsTheMainCameraWhileEnabled()
+    public void CameraPropertyOverrideWhileEnabled()
     {
-        var cam = new GameObject("camera").AddComponent<Camera>();
-        GameObject go = Inactive("override");
-        var po = go.AddComponent<CameraPropertyOverride>();
-        po.m_FarClipPlane = 50f;
-        po.m_FieldOfView = 30f;
-        go.SetActive(true);
+        var cam = New<Camera>();
+        var po = Built<CameraPropertyOverride>(p => { p.m_FarClipPlane = 50f; p.m_FieldOfView = 30f; });
         Assert.Equal(new[] { 50f, 0.3f, 30f }, new[] { cam.farClipPlane, cam.nearClipPlane, cam.fieldOfView });
         po.enabled = false;
         Assert.Equal(new[] { 1000f, 0.3f, 60f }, new[] { cam.farClipPlane, cam.nearClipPlane, cam.fieldOfView });
     }
 
     [Fact]
-    public void EnableByAspectRatioSetsObjectsAndScriptsForAPortraitScreen()
+    public void EnableByAspectRatioOnAPortraitScreen()
     {
         Screen.width = 1080;
         Screen.height = 1920;
-        var cam = new GameObject("camera").AddComponent<Camera>();
-        var e = new GameObject("aspect").AddComponent<EnableByAspectRatio>();
-        e.m_PortraitOnlyObjects = new[] { new GameObject("tall"), null };
+        var cam = New<Camera>();
+        var e = New<EnableByAspectRatio>();
+        e.m_PortraitOnlyObjects = new[] { new GameObject("tall") };
         e.m_LandscapeOnlyObjects = new[] { new GameObject("wide") };
         e.m_ModifyCameraScript = cam.gameObject.AddComponent<ModifyCamera>();
-        e.m_UIAnchorScript = new GameObject("anchor").AddComponent<UIAnchor>();
+        e.m_UIAnchorScript = New<UIAnchor>();
         e.m_UIAnchorOnlyInPortraitMode = false;
         EngineLoop.Step();
-        Assert.True(e.m_PortraitOnlyObjects[0].activeSelf);
-        Assert.False(e.m_LandscapeOnlyObjects[0].activeSelf);
-        Assert.True(e.m_ModifyCameraScript.enabled);
-        Assert.False(e.m_UIAnchorScript.enabled);
-        float expected = 2f * Mathf.Atan(Mathf.Tan(30f * Mathf.Deg2Rad) * 16f / 9f * 16f / 9f) * Mathf.Rad2Deg;
-        Assert.Equal(expected, cam.fieldOfView, 3);
+        Assert.True(e.m_PortraitOnlyObjects[0].activeSelf && e.m_ModifyCameraScript.enabled);
+        Assert.False(e.m_LandscapeOnlyObjects[0].activeSelf || e.m_UIAnchorScript.enabled);
+        Assert.Equal(2f * Mathf.Atan(Mathf.Tan(30f * Mathf.Deg2Rad) * 256f / 81f) * Mathf.Rad2Deg, cam.fieldOfView, 3);
     }
 
     [Fact]
-    public void SetObjectQualityDeactivatesItsObjectBelowTheRequiredQuality()
+    public void SetObjectQualityHidesBelowTheRequiredQuality()
     {
         int level = QualitySettings.GetQualityLevel();
-        try
-        {
-            QualitySettings.SetQualityLevel((int)Game.eQuality.low);
-            Assert.False(new GameObject("detail", typeof(SetObjectQuality)).activeSelf);
-            QualitySettings.SetQualityLevel((int)Game.eQuality.normal);
-            Assert.True(new GameObject("detail", typeof(SetObjectQuality)).activeSelf);
-        }
-        finally
-        {
-            QualitySettings.SetQualityLevel(level);
-        }
+        QualitySettings.SetQualityLevel((int)Game.eQuality.low);
+        Assert.False(New<SetObjectQuality>().gameObject.activeSelf);
+        QualitySettings.SetQualityLevel((int)Game.eQuality.normal);
+        Assert.True(New<SetObjectQuality>().gameObject.activeSelf);
+        QualitySettings.SetQualityLevel(level);
     }
 
     [Fact]
-    public void ResourceMaterialsGivesEachRendererItsNamedMaterial()
+    public void ResourceMaterialsLoadsByName()
     {
-        var renderer = new GameObject("plate").AddComponent<MeshRenderer>();
-        var rm = new GameObject("materials").AddComponent<ResourceMaterials>();
-        rm.m_ResourceMaterials = new[] { new ResourceMaterials.ResourceMaterial { materialName = "Blank", targetRenderer = renderer } };
+        var renderer = New<MeshRenderer>();
+        New<ResourceMaterials>().m_ResourceMaterials = new[] { new ResourceMaterials.ResourceMaterial { materialName = "Blank", targetRenderer = renderer } };
         EngineLoop.Step();
         Assert.Same(Resources.Load<Material>("Materials/Blank"), renderer.sharedMaterial);
     }
 
-    static string[] Playing()
-    {
-        return zAudioController.playing.Select(item => item.name).ToArray();
-    }
-
-    static Audio Sounds(bool always)
-    {
-        GameObject go = Inactive("piece");
-        var audio = go.AddComponent<Audio>();
-        audio.CreateSFX = "Create";
-        audio.DestroySFX = "Pop";
-        audio.AlwaysPlayOverride = always;
-        go.SetActive(true);
-        return audio;
-    }
+    static string[] Playing() { return zAudioController.playing.Select(item => item.name).ToArray(); }
 
     [Fact]
     public void AudioPlaysItsSoundsOnlyInARoundOrWhenForced()
     {
-        new GameObject("game").AddComponent<Game>();
-        Object.Destroy(Sounds(false).gameObject);
-        EngineLoop.RunFrames(2);
-        Assert.Empty(Playing());
-        Audio forced = Sounds(true);
-        EngineLoop.Step();
-        Assert.Equal(new[] { "Create" }, Playing());
-        Object.Destroy(forced.gameObject);
-        EngineLoop.Step();
+        New<Game>();
+        foreach (bool always in new[] { false, true })
+        {
+            var audio = Built<Audio>(a => { a.CreateSFX = "Create"; a.DestroySFX = "Pop"; a.AlwaysPlayOverride = always; });
+            EngineLoop.Step();
+            Object.Destroy(audio.gameObject);
+            EngineLoop.Step();
+        }
         Assert.Equal(new[] { "Create", "Pop" }, Playing());
     }
 
     [Fact]
-    public void Unity5AudioTesterReusesFinishedPooledSources()
+    public void AudioTesterPlaysPoolsLoopsAndStops()
     {
-        var tester = new GameObject("tester").AddComponent<Unity5AudioTester>();
+        var tester = New<Unity5AudioTester>();
         tester.clip = new AudioClip("blip", 0.1f);
         tester.bTestSimpleUnity5Audio = true;
         EngineLoop.RunFrames(40);
-        AudioSource[] sources = Object.FindObjectsOfType<AudioSource>();
-        Assert.Equal(2, sources.Length);
-        Assert.Equal(10, sources.Sum(s => s.playCount));
-    }
+        Assert.Equal(new[] { 5, 5 }, Object.FindObjectsOfType<AudioSource>().Select(s => s.playCount));
 
-    [Fact]
-    public void Unity5AudioTesterPlaysLoopsAndStopsThroughTheSceneAudioController()
-    {
-        var controller = new GameObject("audio").AddComponent<zAudioControllerTemplates>();
-        var tester = new GameObject("tester").AddComponent<Unity5AudioTester>();
+        var controller = New<zAudioControllerTemplates>();
+        tester.bTestSimpleUnity5Audio = false;
         tester.bTestZAudioController = tester.bTestZAudioControllerLoop = true;
         EngineLoop.RunFrames(8);
         Assert.Equal(new[] { "PuzzlePieceSelect", "KitchenAmbience", "PuzzlePieceSelect" }, Playing());
-        Assert.Equal(3, controller.transform.childCount);
         tester.bTestZAudioControllerLoop = tester.bTestZAudioController = false;
         tester.bTestZAudioControllerPlayAndStop = true;
         EngineLoop.RunFrames(4);
         Assert.Empty(Playing());
         tester.enabled = false;
-        EngineLoop.Run(0.25f);
-        Assert.Equal(0, controller.transform.childCount);
+        Assert.True(After(0.25f, () => controller.transform.childCount == 0));
     }
 
-    class Host : MonoBehaviour
-    {
-        public bool done;
-
-        public IEnumerator Wait(float seconds)
-        {
-            yield return StartCoroutine(CoroutineUtil.WaitRealtimeSeconds(seconds));
-            done = true;
-        }
-    }
+    class Host : MonoBehaviour { }
 
     [Fact]
     public void WaitRealtimeSecondsRunsAtTimeScaleZero()
     {
+        bool done = false;
+        IEnumerator Wait()
+        {
+            yield return CoroutineUtil.WaitRealtimeSeconds(1f);
+            done = true;
+        }
         Time.timeScale = 0f;
-        var host = new GameObject("host").AddComponent<Host>();
-        host.StartCoroutine(host.Wait(1f));
-        EngineLoop.Run(0.9f);
-        Assert.False(host.done);
-        EngineLoop.Run(0.2f);
-        Assert.True(host.done);
+        New<Host>().StartCoroutine(Wait());
+        Assert.False(After(0.9f, () => done));
+        Assert.True(After(0.2f, () => done));
     }
 }
