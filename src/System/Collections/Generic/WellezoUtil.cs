@@ -1,3 +1,4 @@
+using Wellezo.Dravalin;
 using System.Text;
 using System;
 using System.Collections.Generic;
