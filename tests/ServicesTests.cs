@@ -41,7 +41,7 @@ public class ServicesTests : EngineTest
     }
 
     // The services object of the boot scene, with the Facebook settings selecting the given app.
-    static void StartServices(string servicesUrl, string facebookAppId = "fb-prod")
+    internal static void StartServices(string servicesUrl, string facebookAppId = "fb-prod")
     {
         UnityWebClient.ServicesUrl = servicesUrl;
         FacebookSettings.AppIds = new List<string> { "fb-other", facebookAppId };
