@@ -5,6 +5,17 @@ using UnityEngine;
 /// </summary>
 public class GummyCharacter : MonoBehaviour
 {
+	/// <summary>
+	/// The gummy characters by their number; none is no character.
+	/// </summary>
+	public enum eCharacter
+	{
+		none = -1,
+		Gummy1 = 1,
+		Gummy2,
+		Gummy3,
+	}
+
 	public enum eParams
 	{
 		Eat,

@@ -9,6 +9,7 @@ public class UIGlobal : MonoBehaviour
 	public GameObject m_PrimaryUIPanel;
 
 	static UIGlobal ms_Instance;
+	PopupManager m_PopupManager;
 
 	readonly List<GameObject> m_Modals = new List<GameObject>();
 	readonly List<GameObject> m_Popups = new List<GameObject>();
@@ -19,9 +20,18 @@ public class UIGlobal : MonoBehaviour
 		get { return ms_Instance; }
 	}
 
+	/// <summary>
+	/// The popups opened by name, kept on this root.
+	/// </summary>
+	public static PopupManager PopupManager
+	{
+		get { return ms_Instance != null ? ms_Instance.m_PopupManager : null; }
+	}
+
 	void Awake()
 	{
 		ms_Instance = this;
+		m_PopupManager = gameObject.AddComponent<PopupManager>();
 	}
 
 	void OnDestroy()

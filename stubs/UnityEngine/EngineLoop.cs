@@ -65,6 +65,7 @@ namespace UnityEngine
                     ms_PendingDestroys.Remove(pending);
                     DestroyNow(pending.Key);
                 }
+            Input.ms_Down.Clear();
         }
 
         public static void RunFrames(int frames, float deltaTime = DefaultDeltaTime)
@@ -98,6 +99,9 @@ namespace UnityEngine
         }
 
         /// <summary>Makes an object that stands for a prefab asset: its scripts run only in its instances.</summary>
+        /// <summary>Presses the key: Input.GetKeyDown sees it during the next Step (Android's back button is Escape).</summary>
+        public static void PressKey(KeyCode key) { Input.ms_Down.Add(key); }
+
         public static GameObject NewPrefab(string name) { return new GameObject(name, true); }
 
         /// <summary>Empties the scene and sets the clock back: a new run of the game.</summary>
@@ -111,6 +115,7 @@ namespace UnityEngine
             ms_Coroutines.Clear();
             ms_PendingDestroys.Clear();
             Exceptions.Clear();
+            Input.ms_Down.Clear();
             Resources.UnloadAll();
             Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = 0f;
             Time.frameCount = 0;

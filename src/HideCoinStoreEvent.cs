@@ -1,0 +1,6 @@
+/// <summary>
+/// Raised when the coin store (the bank) closes.
+/// </summary>
+public class HideCoinStoreEvent : ZGameEvent
+{
+}

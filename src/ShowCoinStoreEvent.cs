@@ -1,0 +1,6 @@
+/// <summary>
+/// Raised when the coin store (the bank) opens.
+/// </summary>
+public class ShowCoinStoreEvent : ZGameEvent
+{
+}
