@@ -1,12 +1,9 @@
 /// <summary>
-/// The game's front to the backend; the operations it runs are named here for the operation events.
+/// The game's front to the backend; the operation events name its operations.
 /// </summary>
 public class CParseWrapper
 {
 	public enum EOperation
 	{
-		eFetchUser,
-		eSaveUser,
-		eModifyWallet,
 	}
 }
