@@ -28,7 +28,9 @@ public class IAPBundledGiftSystem
 		if (ms_Pending == null)
 			LoadBundledGifts();
 		ms_Pending.Add(gift);
+		// The claimed list is written too, so that accepting the gift can save both lists and a revert put both back.
 		SaveGifts(PENDING_KEY, ms_Pending);
+		SaveGifts(CLAIMED_KEY, ms_Claimed);
 		if (bAcceptNow)
 			BundledGiftAccepted(gift);
 	}

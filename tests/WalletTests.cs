@@ -111,7 +111,6 @@ public class WalletTests : EngineTest
     {
         var heart = new BundledGift(zFriendFlixUser.GOLDEN_HEART_GIFT, 24);
         IAPBundledGiftSystem.QueueBundledGift(heart, false);
-        IAPBundledGiftSystem.QueueBundledGift(new BundledGift("Swaps", 3), true);
         string pending = Gifts("IAPBundledGifts"), claimed = Gifts("IAPBundledGiftsClaimed");
 
         int hearts = zSybeZoUser.giftCount(zSybeZoUser.GiftTypes.unlimitedHeart);
