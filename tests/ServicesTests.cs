@@ -24,17 +24,6 @@ public class ServicesTests : EngineTest
         base.Dispose();
     }
 
-    // A scene object: its fields are set before it wakes, as a scene gives them.
-    static T Scene<T>(Action<T> setup) where T : MonoBehaviour
-    {
-        var go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        T script = go.AddComponent<T>();
-        setup(script);
-        go.SetActive(true);
-        return script;
-    }
-
     static zpackages.SWellezoGameApp App(string appId, string facebookAppId, zpackages.EAppEnvironment env)
     {
         return new zpackages.SWellezoGameApp { AppName = appId, AppID = appId, FacebookAppID = facebookAppId, AppEnv = env };
@@ -46,7 +35,7 @@ public class ServicesTests : EngineTest
         UnityWebClient.ServicesUrl = servicesUrl;
         FacebookSettings.AppIds = new List<string> { "fb-other", facebookAppId };
         FacebookSettings.SelectedAppIndex = 1;
-        Scene<zpackages>(p => p.GameAppIds = new List<zpackages.SWellezoGameApp> {
+        ViewComponentTests.Built<zpackages>(p => p.GameAppIds = new List<zpackages.SWellezoGameApp> {
             App("app-dev", "fb-dev", zpackages.EAppEnvironment.Dev),
             App("app-prod", "fb-prod", zpackages.EAppEnvironment.Prod),
             App("app-late", "fb-prod", zpackages.EAppEnvironment.Dev) });
@@ -120,7 +109,7 @@ public class ServicesTests : EngineTest
         zmeco.purchaseFailedEvent += failed;
         try
         {
-            Scene<zmeco>(m => { });
+            ViewComponentTests.Built<zmeco>(m => { });
             EngineLoop.Step();
             zmeco.QueryInventory();
             zmeco.StartPurchase(item);
@@ -171,7 +160,7 @@ public class ServicesTests : EngineTest
         Tracker.TearDown();
         StartServices(null);
         var setup = new ztracking.SAdjustAppSetup { AppToken = "app", FTUEToken = "ftue", ChapterCompleteToken = "chapter", NewDeviceIDToken = "device" };
-        ztracking tracking = Scene<ztracking>(t => t.AdjustSettings = new List<ztracking.SAdjustAppSetup> { setup });
+        ztracking tracking = ViewComponentTests.Built<ztracking>(t => t.AdjustSettings = new List<ztracking.SAdjustAppSetup> { setup });
         EngineLoop.Step();
         try
         {
@@ -214,7 +203,7 @@ public class ServicesTests : EngineTest
         SetStatic(typeof(ZRegionLookup), "RegionInfo", null);
         SetStatic(typeof(ZRegionLookup), "IsLookupDone", false);
         ZSplunk.Logged.Clear();
-        Scene<ZRegionLookup>(r => { });
+        ViewComponentTests.Built<ZRegionLookup>(r => { });
         EngineLoop.RunFrames(2);
         Assert.False(ZRegionLookup.IsLookupDone);
         startServices();
@@ -276,7 +265,7 @@ public class ServicesTests : EngineTest
             operations.GetType().GetMethod("Clear").Invoke(operations, null);
         }
         ZGameServer.AddCallback(OnAnswer);
-        Scene<ZGameServer>(s => { s.m_SKU = "sku"; s.m_DevServer = "http://127.0.0.1:9"; s.m_ProdServer = m_Server.Url; });
+        ViewComponentTests.Built<ZGameServer>(s => { s.m_SKU = "sku"; s.m_DevServer = "http://127.0.0.1:9"; s.m_ProdServer = m_Server.Url; });
     }
 
     [Fact]

@@ -8,7 +8,7 @@ using Object = UnityEngine.Object;
 public class ViewComponentTests : EngineTest
 {
     // A script given its scene fields before it wakes.
-    static T Built<T>(Action<T> fields) where T : MonoBehaviour
+    internal static T Built<T>(Action<T> fields) where T : MonoBehaviour
     {
         var go = new GameObject(typeof(T).Name);
         go.SetActive(false);

@@ -98,10 +98,10 @@ namespace UnityEngine
                     Call(mb, message, value);
         }
 
-        /// <summary>Makes an object that stands for a prefab asset: its scripts run only in its instances.</summary>
         /// <summary>Presses the key: Input.GetKeyDown sees it during the next Step (Android's back button is Escape).</summary>
         public static void PressKey(KeyCode key) { Input.ms_Down.Add(key); }
 
+        /// <summary>Makes an object that stands for a prefab asset: its scripts run only in its instances.</summary>
         public static GameObject NewPrefab(string name) { return new GameObject(name, true); }
 
         /// <summary>Empties the scene and sets the clock back: a new run of the game.</summary>

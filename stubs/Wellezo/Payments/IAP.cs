@@ -29,12 +29,10 @@ namespace Wellezo.Payments.IAP
         {
             Item = item;
             Status = status;
-            TransactionId = Guid.NewGuid().ToString("N");
         }
 
         public PurchasableItem Item { get; private set; }
         public TransactionStatus Status { get; private set; }
-        public string TransactionId { get; private set; }
     }
 
     public class OnReadyEventArgs : EventArgs
