@@ -60,7 +60,8 @@ public class Puzzle : MonoBehaviour
 				if (sRow[col] == '-')
 					continue;
 				m_Cells[col, row] = new BoardCell(new CRPair(col, row), sRow[col]);
-				Vector3 vPos = new Vector3((col - (nCols - 1) * 0.5f) * m_PieceSpacing.x, ((nRows - 1) * 0.5f - row) * m_PieceSpacing.y, 0);
+				// Columns run toward -x and rows toward -y, as BoardReveal.Setup places its items from their first cell.
+				Vector3 vPos = new Vector3(((nCols - 1) * 0.5f - col) * m_PieceSpacing.x, ((nRows - 1) * 0.5f - row) * m_PieceSpacing.y, 0);
 				m_Spots[col, row] = new BoardSpot(m_Cells[col, row], vPos);
 			}
 		}

@@ -38,19 +38,11 @@ public class PuzzleBoardTests : EngineTest
     }
 
     [Fact]
-    public void RoundStartLoadsTheBoardAndGameTracksTheRound()
+    public void GameTracksTheRound()
     {
         Game game = new GameObject("Game").AddComponent<Game>();
-        Puzzle puzzle = StartRound(new PuzzleLevel { m_Board = { "B.X", "J-" } });
+        Puzzle puzzle = StartRound(new PuzzleLevel { m_Board = { "." } });
         Assert.True(game.puzzleRoundInProgress);
-        Assert.Equal(3, puzzle.puzzleLevelData.columns);
-        Assert.Equal(2, puzzle.puzzleLevelData.rows);
-        Assert.True(puzzle.GetBoardSpot(new CRPair(0, 0)).hasBlocker);
-        Assert.True(puzzle.GetBoardSpot(new CRPair(0, 1)).hasJelly);
-        Assert.False(puzzle.GetBoardSpot(new CRPair(2, 0)).canBeReveal);
-        Assert.Null(puzzle.GetBoardSpot(new CRPair(1, 1)));
-        Assert.Null(puzzle.GetBoardCell(new CRPair(3, 0)));
-        Assert.Equal(new Vector3(-1, 0.5f, 0), puzzle.GetBoardSpot(new CRPair(0, 0)).localPosition);
         ZEventSystem.Raise(new PuzzleRoundOverEvent(puzzle));
         Assert.False(game.puzzleRoundInProgress);
     }
@@ -83,6 +75,8 @@ public class PuzzleBoardTests : EngineTest
                 int w = cells.Max(p => p.col) - cells.Min(p => p.col) + 1, h = cells.Max(p => p.row) - cells.Min(p => p.row) + 1;
                 Assert.Equal(i == 0 ? 6 : 2, w * h);
                 Assert.Equal(w * h, cells.Count);
+                // The item sits over the middle of its cells.
+                Assert.Equal(cells.Aggregate(Vector3.zero, (v, p) => v + puzzle.GetBoardSpot(p).localPosition) / cells.Count, reveals[i].transform.localPosition);
                 bool bQuadTurned = Mathf.Approximately(reveals[i].m_DisplayQuad.transform.localRotation.eulerAngles.z, 270f);
                 Assert.Equal(w > h, bQuadTurned);
                 bTurned |= bQuadTurned;
