@@ -19,7 +19,6 @@ public class AnimateToTargetEvent : ZGameEvent
 		from = pFrom;
 		target = pTarget;
 		parent = pParent;
-		animType = eType;
 		reparent = bReparent;
 	}
 
@@ -27,6 +26,5 @@ public class AnimateToTargetEvent : ZGameEvent
 	public Transform from { get; private set; }
 	public Transform target { get; private set; }
 	public Transform parent { get; private set; }
-	public eAnimType animType { get; private set; }
 	public bool reparent { get; private set; }
 }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The user's gifts: what each gift type holds, and every gift accepted with where it came from.
+/// The user's gifts: what each gift type holds.
 /// </summary>
 public class zSybeZoUser
 {
@@ -13,19 +13,7 @@ public class zSybeZoUser
 		swaps,
 	}
 
-	public class Gift
-	{
-		public GiftTypes gift;
-		public int quantity;
-		public string source;
-	}
-
 	static readonly Dictionary<GiftTypes, int> ms_Gifts = new Dictionary<GiftTypes, int>();
-
-	/// <summary>
-	/// Every accepted gift, oldest first.
-	/// </summary>
-	public static readonly List<Gift> accepted = new List<Gift>();
 
 	/// <summary>
 	/// With bStack the quantity adds to what the user holds; without, the user holds at least the quantity
@@ -35,7 +23,6 @@ public class zSybeZoUser
 	{
 		int nHeld = giftCount(eGift);
 		ms_Gifts[eGift] = bStack ? nHeld + nQuantity : System.Math.Max(nHeld, nQuantity);
-		accepted.Add(new Gift { gift = eGift, quantity = nQuantity, source = sSource });
 	}
 
 	public static int giftCount(GiftTypes eGift)

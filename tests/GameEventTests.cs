@@ -42,7 +42,6 @@ public class GameEventTests : EngineTest
         int swaps = zSybeZoUser.giftCount(Gift.swaps);
         rewards.CollectReward(1, progress);
         Assert.Equal(swaps + 3, zSybeZoUser.giftCount(Gift.swaps));
-        Assert.Equal("CustomReward", zSybeZoUser.accepted.Last().source);
         Assert.Equal("b", Analytics.tracked.Last().st3);
         Assert.True(progress[1].collected);
 
