@@ -141,11 +141,6 @@ public class Game : MonoBehaviour
 		ms_UI.AddComponent<UIGlobal>().m_PrimaryUIPanel = panel;
 	}
 
-	public static GameObject ui
-	{
-		get { return ms_UI; }
-	}
-
 	public static void RemoveSplash()
 	{
 		if (ms_Instance != null && ms_Instance.m_Splash)

@@ -5,10 +5,17 @@ using Xunit;
 public class BootTests : EngineTest
 {
     readonly List<string> m_Events = new List<string>();
+    readonly ZEventBank m_Listeners = new ZEventBank();
 
     void Record<T>(System.Func<T, string> describe) where T : ZGameEvent
     {
-        ZEventSystem.AddListener<T>(e => m_Events.Add(describe(e)));
+        m_Listeners.Add(ZEventBank.Listener<T>(e => m_Events.Add(describe(e))));
+    }
+
+    public override void Dispose()
+    {
+        m_Listeners.RemoveAll();
+        base.Dispose();
     }
 
     GameObject BootScene()
@@ -31,7 +38,7 @@ public class BootTests : EngineTest
 
         Assert.Equal(new[] { "ending boot>title", "transition boot>title", "state title" }, m_Events);
         Assert.Equal(Game.eStates.title, Game.Get.gameState);
-        Assert.True(Game.ui);
+        Assert.True(UIGlobal.instance);
         Assert.True(splash);
 
         boot.GetComponent<Boot>().enabled = false;

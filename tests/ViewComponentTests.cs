@@ -240,14 +240,18 @@ public class ViewComponentTests : EngineTest
     public void AudioPlaysItsSoundsOnlyInARoundOrWhenForced()
     {
         New<Game>();
-        foreach (bool always in new[] { false, true })
+        Action<bool> live = always =>
         {
             var audio = Built<Audio>(a => { a.CreateSFX = "Create"; a.DestroySFX = "Pop"; a.AlwaysPlayOverride = always; });
             EngineLoop.Step();
             Object.Destroy(audio.gameObject);
             EngineLoop.Step();
-        }
-        Assert.Equal(new[] { "Create", "Pop" }, Playing());
+        };
+        live(false);
+        live(true);
+        ZEventSystem.Raise(new PuzzleRoundStartEvent(null));
+        live(false);
+        Assert.Equal(new[] { "Create", "Pop", "Create", "Pop" }, Playing());
     }
 
     [Fact]
