@@ -3,19 +3,15 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    // Keeps what it is told: fired triggers, the state last played, bool and float parameters.
+    // Keeps what it is told: fired triggers, the state last played, bool parameters.
     public class Animator : Behaviour
     {
         private static readonly Dictionary<int, string> s_names = new Dictionary<int, string>();
         private readonly List<string> m_firedTriggers = new List<string>();
-        private readonly List<int> m_firedTriggerHashes = new List<int>();
-        private readonly HashSet<int> m_setTriggers = new HashSet<int>();
         private readonly Dictionary<int, bool> m_bools = new Dictionary<int, bool>();
-        private readonly Dictionary<int, float> m_floats = new Dictionary<int, float>();
 
-        // Every trigger fired, in order: by name (the hash as text when the name is unknown) and by hash.
+        // Every trigger fired, in order, by name (the hash as text when the name is unknown).
         public IList<string> firedTriggers { get { return m_firedTriggers; } }
-        public IList<int> firedTriggerHashes { get { return m_firedTriggerHashes; } }
 
         // The state given to the last Play, with its layer and normalized time.
         public string currentStateName { get; private set; }
@@ -46,15 +42,7 @@ namespace UnityEngine
         public void SetTrigger(int id)
         {
             m_firedTriggers.Add(HashToName(id) ?? id.ToString());
-            m_firedTriggerHashes.Add(id);
-            m_setTriggers.Add(id);
         }
-
-        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
-        public void ResetTrigger(int id) { m_setTriggers.Remove(id); }
-
-        // True from SetTrigger until ResetTrigger.
-        public bool IsTriggerSet(string name) { return m_setTriggers.Contains(StringToHash(name)); }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
@@ -67,10 +55,5 @@ namespace UnityEngine
         public void SetBool(int id, bool value) { m_bools[id] = value; }
         public bool GetBool(string name) { return GetBool(StringToHash(name)); }
         public bool GetBool(int id) { bool v; return m_bools.TryGetValue(id, out v) && v; }
-
-        public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
-        public void SetFloat(int id, float value) { m_floats[id] = value; }
-        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-        public float GetFloat(int id) { float v; return m_floats.TryGetValue(id, out v) ? v : 0f; }
     }
 }

@@ -65,19 +65,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-                routine.Stop();
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in m_Coroutines.ToArray())
-                if (co.m_Routine == routine)
-                    co.Stop();
-        }
-
         public void StopAllCoroutines()
         {
             Coroutine[] running = m_Coroutines.ToArray();

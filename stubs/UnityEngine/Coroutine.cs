@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's coroutines: Coroutine, YieldInstruction, WaitForSeconds and CustomYieldInstruction.
+// Stand-in for the Unity engine's coroutines: Coroutine, YieldInstruction and WaitForSeconds.
 using System;
 using System.Collections;
 
@@ -12,16 +12,8 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
-    }
-
     /// <summary>A running routine: it resumes once a frame after `yield return null`, after WaitForSeconds of game
-    /// time, when an inner coroutine it yields has finished, or when a CustomYieldInstruction stops waiting.</summary>
+    /// time, or when an inner coroutine it yields has finished.</summary>
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_Owner;
@@ -30,7 +22,6 @@ namespace UnityEngine
         int m_WaitFrame;
         float m_ResumeAt = float.NegativeInfinity;
         Coroutine m_WaitingOn, m_Waiter;
-        CustomYieldInstruction m_Custom;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -44,8 +35,6 @@ namespace UnityEngine
             {
                 if (m_Done || m_WaitingOn != null)
                     return false;
-                if (m_Custom != null)
-                    return !m_Custom.keepWaiting;
                 return Time.frameCount > m_WaitFrame && Time.time >= m_ResumeAt;
             }
         }
@@ -53,7 +42,6 @@ namespace UnityEngine
         internal void Advance()
         {
             m_WaitingOn = null;
-            m_Custom = null;
             m_ResumeAt = float.NegativeInfinity;
             while (!m_Done)
             {
@@ -77,13 +65,6 @@ namespace UnityEngine
                 if (current is WaitForSeconds wait)
                 {
                     m_ResumeAt = Time.time + wait.m_Seconds;
-                    return;
-                }
-                if (current is CustomYieldInstruction custom)
-                {
-                    if (!custom.keepWaiting)
-                        continue;
-                    m_Custom = custom;
                     return;
                 }
                 Coroutine inner = current as Coroutine;

@@ -42,8 +42,6 @@ namespace UnityEngine
 
         public static void DestroyImmediate(Object obj) { EngineLoop.DestroyNow(obj); }
 
-        public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
-
         /// <summary>The components of type T on the scene's active objects.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object
         {

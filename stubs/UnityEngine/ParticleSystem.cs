@@ -11,7 +11,6 @@ namespace UnityEngine
         public bool loop { get; set; } = true;
         public float duration { get; set; } = 5f;
         public int playCount { get; private set; }
-        public int clearCount { get; private set; }
 
         public bool isPlaying
         {
@@ -26,7 +25,5 @@ namespace UnityEngine
         }
 
         public void Stop() { m_playing = false; }
-
-        public void Clear() { clearCount++; }
     }
 }

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    // Reading material or materials gives this renderer its own copies of the shared materials
-    // once, as Unity does; sharedMaterial(s) then return those copies.
+    // Reading material gives this renderer its own copy of the shared material once, as Unity
+    // does; sharedMaterial then returns that copy.
     public class Renderer : Component
     {
         private Material[] m_materials = new Material[0];
@@ -28,22 +28,6 @@ namespace UnityEngine
                 return m_materials[0];
             }
             set { SetSlot0(value, true); }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])m_materials.Clone(); }
-            set { Assign(value, false); }
-        }
-
-        public Material[] materials
-        {
-            get
-            {
-                for (int i = 0; i < m_materials.Length; i++) Own(i);
-                return (Material[])m_materials.Clone();
-            }
-            set { Assign(value, true); }
         }
 
         private void SetSlot0(Material value, bool owned)
@@ -101,8 +85,6 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, Vector2> m_scales = new Dictionary<string, Vector2>();
         private readonly Dictionary<string, Vector2> m_offsets = new Dictionary<string, Vector2>();
-        private readonly Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
-        private readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
 
         public Material() { }
 
@@ -113,20 +95,13 @@ namespace UnityEngine
             mainTexture = source.mainTexture;
             m_scales = new Dictionary<string, Vector2>(source.m_scales);
             m_offsets = new Dictionary<string, Vector2>(source.m_offsets);
-            m_colors = new Dictionary<string, Color>(source.m_colors);
-            m_floats = new Dictionary<string, float>(source.m_floats);
         }
 
         public Texture mainTexture { get; set; }
 
         public void SetTextureScale(string name, Vector2 value) { m_scales[name] = value; }
-        public Vector2 GetTextureScale(string name) { Vector2 v; return m_scales.TryGetValue(name, out v) ? v : Vector2.one; }
         public void SetTextureOffset(string name, Vector2 value) { m_offsets[name] = value; }
         public Vector2 GetTextureOffset(string name) { Vector2 v; return m_offsets.TryGetValue(name, out v) ? v : Vector2.zero; }
-        public void SetColor(string name, Color value) { m_colors[name] = value; }
-        public Color GetColor(string name) { Color v; return m_colors.TryGetValue(name, out v) ? v : Color.clear; }
-        public void SetFloat(string name, float value) { m_floats[name] = value; }
-        public float GetFloat(string name) { float v; return m_floats.TryGetValue(name, out v) ? v : 0f; }
     }
 
     // The arrays are copied in and out, as Unity does.

@@ -34,7 +34,7 @@ namespace UnityEngine
         }
     }
 
-    // Sends the request at once on a background task; poll isDone, then read error, text or bytes.
+    // Sends the request at once on a background task; poll isDone, then read error or text.
     public sealed class WWW : IDisposable
     {
         private static readonly HttpClient s_client = new HttpClient();
@@ -57,7 +57,6 @@ namespace UnityEngine
 
         // Null on success; the status line ("500 Internal Server Error") or the failure's message.
         public string error { get { return m_done ? m_error : null; } }
-        public byte[] bytes { get { return m_done ? m_bytes : new byte[0]; } }
         public string text { get { return m_done ? Encoding.UTF8.GetString(m_bytes) : ""; } }
 
         private async Task Send(byte[] body)
