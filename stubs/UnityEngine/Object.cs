@@ -134,6 +134,13 @@ namespace UnityEngine
                     copy.Add(Remap(item, map, depth + 1));
                 return copy;
             }
+            if (value is IDictionary dict && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Dictionary<,>))
+            {
+                var copy = (IDictionary)Activator.CreateInstance(type);
+                foreach (DictionaryEntry entry in dict)
+                    copy.Add(entry.Key, Remap(entry.Value, map, depth + 1));
+                return copy;
+            }
             if (type.IsDefined(typeof(SerializableAttribute), false) && !type.IsValueType && type.Assembly != typeof(object).Assembly
                 && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
             {
