@@ -42,8 +42,6 @@ namespace UnityEngine
 
         public static void DestroyImmediate(Object obj) { EngineLoop.DestroyNow(obj); }
 
-        public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
-
         /// <summary>The components of type T on the scene's active objects.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object
         {
@@ -134,6 +132,13 @@ namespace UnityEngine
                 var copy = (IList)Activator.CreateInstance(type);
                 foreach (object item in list)
                     copy.Add(Remap(item, map, depth + 1));
+                return copy;
+            }
+            if (value is IDictionary dict && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Dictionary<,>))
+            {
+                var copy = (IDictionary)Activator.CreateInstance(type);
+                foreach (DictionaryEntry entry in dict)
+                    copy.Add(entry.Key, Remap(entry.Value, map, depth + 1));
                 return copy;
             }
             if (type.IsDefined(typeof(SerializableAttribute), false) && !type.IsValueType && type.Assembly != typeof(object).Assembly
