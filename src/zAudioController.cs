@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The game's sound player: sounds play by name, each on its own AudioSource under the player, with a delay,
-/// fade in and fade out. A sound's clip is Resources/Audio/name; a sound the project doesn't ship plays a
-/// blank clip.
+/// fade in and fade out; a sound is released once its clip has played out or it is stopped. A sound's clip is
+/// Resources/Audio/name; a sound the project doesn't ship plays a blank clip, which ends at once.
 /// </summary>
 public class zAudioController : MonoBehaviour
 {
@@ -75,12 +75,13 @@ public class zAudioController : MonoBehaviour
 		source.clip = Resources.Load<AudioClip>("Audio/" + name) ?? new AudioClip(name, 0f);
 		var item = new zAudioItem(name, source);
 		ms_Playing.Add(item);
-		player.StartCoroutine(crPlay(source, volume, delay, fadeIn));
+		player.StartCoroutine(crPlay(item, volume, delay, fadeIn));
 		return item;
 	}
 
-	static IEnumerator crPlay(AudioSource source, float volume, float delay, float fadeIn)
+	static IEnumerator crPlay(zAudioItem item, float volume, float delay, float fadeIn)
 	{
+		AudioSource source = item.source;
 		if (delay > 0)
 			yield return new WaitForSeconds(delay);
 		source.volume = fadeIn > 0 ? 0 : volume;
@@ -90,6 +91,11 @@ public class zAudioController : MonoBehaviour
 			yield return null;
 			source.volume = volume * Mathf.Min(1, (t + Time.unscaledDeltaTime) / fadeIn);
 		}
+		while (source.isPlaying)
+			yield return null;
+		// The clip has played out: the sound is released, unless a Stop has taken it already.
+		if (ms_Playing.Remove(item))
+			Destroy(source.gameObject);
 	}
 
 	/// <summary>

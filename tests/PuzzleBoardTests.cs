@@ -133,9 +133,9 @@ public class PuzzleBoardTests : EngineTest
 
             EngineLoop.RunUntil(() => !covering);
             Assert.True(Time.time >= 0.5f);
+            Assert.True(EngineLoop.RunUntil(() => zAudioController.playing.Any(s => s.name == "RevealItemCollected")));
             Assert.True(puzzle.cascadeHeld);
             EngineLoop.RunUntil(() => !puzzle.cascadeHeld);
-            Assert.Contains(zAudioController.playing, s => s.name == "RevealItemCollected");
             Assert.Equal(UIGlobal.instance.m_PrimaryUIPanel.transform, reveal.transform.parent);
             Assert.False(check.isDone);
 

@@ -240,18 +240,20 @@ public class ViewComponentTests : EngineTest
     public void AudioPlaysItsSoundsOnlyInARoundOrWhenForced()
     {
         New<Game>();
-        Action<bool> live = always =>
+        Func<bool, string[]> live = always =>
         {
             var audio = Built<Audio>(a => { a.CreateSFX = "Create"; a.DestroySFX = "Pop"; a.AlwaysPlayOverride = always; });
             EngineLoop.Step();
             Object.Destroy(audio.gameObject);
             EngineLoop.Step();
+            string[] played = Playing();
+            EngineLoop.Run(0.2f);
+            return played;
         };
-        live(false);
-        live(true);
+        Assert.Empty(live(false));
+        Assert.Equal(new[] { "Create", "Pop" }, live(true));
         ZEventSystem.Raise(new PuzzleRoundStartEvent(null));
-        live(false);
-        Assert.Equal(new[] { "Create", "Pop", "Create", "Pop" }, Playing());
+        Assert.Equal(new[] { "Create", "Pop" }, live(false));
     }
 
     [Fact]
@@ -263,15 +265,21 @@ public class ViewComponentTests : EngineTest
         EngineLoop.RunFrames(40);
         Assert.Equal(new[] { 5, 5 }, Object.FindObjectsOfType<AudioSource>().Select(s => s.playCount));
 
+        // The loop's sound isn't shipped: its blank clip ends at once.
         var controller = New<zAudioControllerTemplates>();
         tester.bTestSimpleUnity5Audio = false;
         tester.bTestZAudioController = tester.bTestZAudioControllerLoop = true;
-        EngineLoop.RunFrames(8);
-        Assert.Equal(new[] { "PuzzlePieceSelect", "KitchenAmbience", "PuzzlePieceSelect" }, Playing());
-        tester.bTestZAudioControllerLoop = tester.bTestZAudioController = false;
+        EngineLoop.RunFrames(4);
+        Assert.Equal(new[] { "PuzzlePieceSelect" }, Playing());
+        tester.bTestZAudioController = false;
+        Assert.True(After(0.2f, () => controller.transform.childCount == 0));
+
+        // Stopping the ended loop is harmless; a stopped sound leaves at once and is released after its fade.
+        tester.bTestZAudioControllerLoop = false;
         tester.bTestZAudioControllerPlayAndStop = true;
         EngineLoop.RunFrames(4);
         Assert.Empty(Playing());
+        Assert.Equal(1, controller.transform.childCount);
         tester.enabled = false;
         Assert.True(After(0.25f, () => controller.transform.childCount == 0));
     }

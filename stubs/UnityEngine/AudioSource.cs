@@ -10,7 +10,7 @@ namespace UnityEngine
     }
 
     // Plays from Play until Stop, or until the clip's length has passed in
-    // Time.realtimeSinceStartup (audio ignores the time scale). A clip of length 0 plays until Stop.
+    // Time.realtimeSinceStartup (audio ignores the time scale). A clip of length 0 ends at once.
     public sealed class AudioSource : Behaviour
     {
         private bool m_playing;
@@ -26,8 +26,7 @@ namespace UnityEngine
         {
             get
             {
-                if (!m_playing || clip == null) return false;
-                return clip.length <= 0f || Time.realtimeSinceStartup - m_startTime < clip.length;
+                return m_playing && clip != null && Time.realtimeSinceStartup - m_startTime < clip.length;
             }
         }
 
