@@ -87,17 +87,27 @@ public class PopupManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The open popup of that name; popups destroyed from outside are dropped.
+	/// Popups destroyed from outside are dropped, each with its destroy callback (not as a backout).
 	/// </summary>
+	void DropDestroyed()
+	{
+		foreach (ActivePopup popup in m_Popups.FindAll(p => p.m_Instance == null))
+		{
+			m_Popups.Remove(popup);
+			if (popup.m_OnDestroy != null)
+				popup.m_OnDestroy(popup.m_Instance, false);
+		}
+	}
+
 	ActivePopup Find(string name)
 	{
-		m_Popups.RemoveAll(p => p.m_Instance == null);
+		DropDestroyed();
 		return m_Popups.Find(p => p.m_Name == name);
 	}
 
 	ActivePopup Top()
 	{
-		m_Popups.RemoveAll(p => p.m_Instance == null);
+		DropDestroyed();
 		return m_Popups.Count > 0 ? m_Popups[m_Popups.Count - 1] : null;
 	}
 
@@ -119,6 +129,7 @@ public class PopupManager : MonoBehaviour
 
 	void Update()
 	{
+		DropDestroyed();
 		if (m_ConsumeBackButton && Input.GetKeyDown(KeyCode.Escape) && UIGlobal.instance.backButtonEnabled)
 			Close(Top(), true);
 	}

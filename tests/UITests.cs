@@ -66,6 +66,13 @@ public class UITests : EngineTest
         Assert.False(popups.IsActivePopup("PowerupConfirm"));
         Assert.Null(UIGlobal.instance.topPopup());
         Assert.Equal(new[] { true, false }, finished);
+
+        // Cleared from outside, as the map's play does: it is done once, not backed out.
+        UIPowerupConfirmScreen.ShowPowerupConfirmPopup(inv, buy, finished.Add);
+        UIGlobal.instance.destroyModalsAndPopups();
+        EngineLoop.RunFrames(2);
+        Assert.False(popups.m_ConsumeBackButton);
+        Assert.Equal(new[] { true, false, true }, finished);
     }
 
     [Fact]
