@@ -8,6 +8,16 @@ public class CustomLevelProgression : MonoBehaviour
 {
 	public List<CustomLevelInfo> levelList = new List<CustomLevelInfo>();
 
+	/// <summary>
+	/// The available event's level progress gets an entry for each level, as CustomRewards does for rewards.
+	/// </summary>
+	void Awake()
+	{
+		List<LevelProgress> levelProgressList = GameEventManager.get.availableEvent.m_Progress.levels;
+		for (int i = levelProgressList.Count; i < levelList.Count; ++i)
+			levelProgressList.Add(new LevelProgress());
+	}
+
 	public bool CalcIsUnlocked(int level, List<LevelProgress> progress)
 	{
 		return level == 0 || progress[level - 1].stars > 0;

@@ -73,13 +73,10 @@ public class LevelMapTests : EngineTest
         var rewards = ev.AddComponent<CustomRewards>();
         rewards.rewardList = new List<CustomReward> { Reward("a", "0"), Reward("b", "0", (Gift.gold, 25), (Gift.heart, 1)), Reward("c", "1") };
         m_Progression = ev.AddComponent<CustomLevelProgression>();
+        m_Progression.levelList.AddRange(new[] { new CustomLevelInfo(), new CustomLevelInfo(), new CustomLevelInfo() });
         ev.SetActive(true);
         m_Event = GameEventManager.get.availableEvent;
-        foreach (int stars in new[] { 2, 0, 0 })
-        {
-            m_Progression.levelList.Add(new CustomLevelInfo());
-            m_Event.m_Progress.levels.Add(new LevelProgress { stars = stars });
-        }
+        m_Event.m_Progress.levels[0].stars = 2;
         m_Event.m_Progress.rewards[0].collected = true;
 
         GameObject nodePrefab = EngineLoop.NewPrefab("MapButton");
