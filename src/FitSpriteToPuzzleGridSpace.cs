@@ -50,7 +50,8 @@ public class FitSpriteToPuzzleGridSpace : MonoBehaviour
         float z = Mathf.Abs(transform.localRotation.eulerAngles.z);
 		// At 90 or 270 degrees the sprite lies on its side, so width and height swap before the
 		// scale is worked out.
-		if (Mathf.Approximately(z, 90f) || Mathf.Approximately(z, 270f))
+		bool bTurned = Mathf.Approximately(z, 90f) || Mathf.Approximately(z, 270f);
+		if (bTurned)
 		{
 			float fTemp = fHeight;
 			fHeight = fWidth;
@@ -64,8 +65,9 @@ public class FitSpriteToPuzzleGridSpace : MonoBehaviour
 		FitSpriteToPuzzleGridSpace.FitMethod fitMethod = eFitMethod;
 		if (fitMethod != FitSpriteToPuzzleGridSpace.FitMethod.LargestDim)
 		{
-			lossyScale.x = fScaleX;
-			lossyScale.y = fScaleY;
+			// A turned sprite's x axis lies along the cells' height, and its y axis along their width.
+			lossyScale.x = bTurned ? fScaleY : fScaleX;
+			lossyScale.y = bTurned ? fScaleX : fScaleY;
 		}
 		else
 		{

@@ -170,13 +170,16 @@ public class PuzzleBoardTests : EngineTest
             sr.sprite = Sprite.Create(new Bounds(Vector3.zero, new Vector3(0.6f, 0.3f, 0)));
             return sr;
         }
-        SpriteRenderer largest = MakeSprite(0), stretch = MakeSprite(0), turned = MakeSprite(90);
+        SpriteRenderer largest = MakeSprite(0), stretch = MakeSprite(0), turned = MakeSprite(90), turnedStretch = MakeSprite(90);
         FitSpriteToPuzzleGridSpace.PerformScaleFit(largest, FitSpriteToPuzzleGridSpace.FitMethod.LargestDim, 2, 2);
         FitSpriteToPuzzleGridSpace.PerformScaleFit(stretch, FitSpriteToPuzzleGridSpace.FitMethod.Stretch, 2, 2);
         FitSpriteToPuzzleGridSpace.PerformScaleFit(turned, FitSpriteToPuzzleGridSpace.FitMethod.LargestDim, 2, 1);
+        FitSpriteToPuzzleGridSpace.PerformScaleFit(turnedStretch, FitSpriteToPuzzleGridSpace.FitMethod.Stretch, 2, 1);
         Assert.Equal(new Vector3(4, 4, 1), largest.transform.lossyScale);
         Assert.Equal(new Vector3(4, 8, 1), stretch.transform.lossyScale);
         Assert.Equal(new Vector3(2, 2, 1), turned.transform.lossyScale);
+        // Turned, the sprite's 0.3 height lies across the cells: 2.4 x 1.2 in the world.
+        Assert.Equal(new Vector3(2, 8, 1), turnedStretch.transform.lossyScale);
     }
 
     [Fact]
