@@ -133,6 +133,7 @@ public class ServicesTests : EngineTest
             EngineLoop.RunFrames(2);
             store.PurchaseOutcome = TransactionStatus.Completed;
             zmeco.StartPurchase(item);
+            zmeco.StartPurchase(new PurchasableItem("no_such_product"));
             EngineLoop.RunFrames(2);
             zmeco.FinishPurchase(paid);
             store.StoreStatus = InAppPurchaseStatus.BillingUnavailable;
@@ -140,7 +141,7 @@ public class ServicesTests : EngineTest
             EngineLoop.RunFrames(2);
             EngineLoop.Broadcast("OnApplicationPause", true);
             EngineLoop.RunFrames(1);
-            Assert.Equal(new[] { "ready", "items 1", "unpaid gold", "paid gold", "no items BillingUnavailable" }, seen);
+            Assert.Equal(new[] { "ready", "items 1", "unpaid gold", "paid gold", "unpaid no_such_product", "no items BillingUnavailable" }, seen);
             Assert.Equal(new[] { paid }, store.Finished);
             Assert.True(store.Paused);
         }

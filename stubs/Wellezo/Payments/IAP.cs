@@ -130,11 +130,12 @@ namespace Wellezo.Payments.IAP
             OnGetProducts?.Invoke(this, new GetProductsEventArgs(StoreStatus, PurchasableItems));
         }
 
-        // Paid only when the store is ready and a test has set the outcome.
+        // Paid only when the store is ready, sells the product and a test has set the outcome.
         public IEnumerator Purchase(PurchasableItem item)
         {
             yield return null;
-            var transaction = new Transaction(item, StoreStatus == InAppPurchaseStatus.Success ? PurchaseOutcome : TransactionStatus.Failed);
+            bool sold = StoreStatus == InAppPurchaseStatus.Success && Catalog.Exists(p => p.ProductId == item.ProductId);
+            var transaction = new Transaction(item, sold ? PurchaseOutcome : TransactionStatus.Failed);
             EventHandler<TransactionEventArgs>[] handlers = { OnPurchaseFailed, OnPurchaseCompleted, OnPurchaseCancelled, OnPurchaseWarning, OnPurchasePendingApproval };
             handlers[(int)transaction.Status]?.Invoke(this, new TransactionEventArgs(transaction));
         }
