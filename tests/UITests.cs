@@ -79,16 +79,19 @@ public class UITests : EngineTest
     public void ConfirmScreenShowsTheBankOnlyDuringAPuzzle()
     {
         Game game = new GameObject("Game").AddComponent<Game>();
-        var screen = new GameObject("Confirm").AddComponent<UIPowerupConfirmScreen>();
-        screen.m_Bank = Child(screen.gameObject, "Bank", false);
-        EngineLoop.Step();
-        Assert.False(screen.m_Bank.activeSelf);
-
+        Game.LoadUI();
+        GameObject OpenBank()
+        {
+            UIPowerupConfirmScreen.ShowPowerupConfirmPopup(new PowerupInventoryEvent.Inventory("shuffle", new Powerup()), (i, done) => { }, null);
+            EngineLoop.Step();
+            GameObject popup = UIGlobal.instance.topPopup(), bank = popup.GetComponent<UIPowerupConfirmScreen>().m_Bank;
+            Assert.Same(popup.transform, bank.transform.parent);
+            UIGlobal.PopupManager.PopPopup("PowerupConfirm");
+            return bank;
+        }
+        Assert.False(OpenBank().activeSelf);
         game.RequestPuzzleState(new PuzzleContext());
-        var inPuzzle = new GameObject("Confirm").AddComponent<UIPowerupConfirmScreen>();
-        inPuzzle.m_Bank = Child(inPuzzle.gameObject, "Bank", false);
-        EngineLoop.Step();
-        Assert.True(inPuzzle.m_Bank.activeSelf);
+        Assert.True(OpenBank().activeSelf);
     }
 
     [Fact]
@@ -256,9 +259,8 @@ public class UITests : EngineTest
     [Fact]
     public void HeartDisplayWaitsOnTheHeartEffect()
     {
-        var display = new GameObject("Heart").AddComponent<GiftDisplayHeart>();
-        display.m_HeartReceiveFX = display.gameObject.AddComponent<UIHeartReceiveFX>();
-        display.m_HeartReceiveFX.m_FXPrefab = EngineLoop.NewPrefab("FX");
+        GameObject prefab = GiftDisplayRes.LoadResource().GetDisplayPrefab(GiftDisplayRes.Context.NormalConfirm, Gift.heart);
+        var display = Object.Instantiate(prefab).GetComponent<GiftDisplayHeart>();
         display.DoCollectPresentation();
         Assert.True(display.m_bWaitingForCollectPresentationDone);
         Assert.Equal(1, display.transform.childCount);
