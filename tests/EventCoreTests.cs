@@ -78,6 +78,6 @@ public class EventCoreTests : EngineTest
         go.SetActive(false);
         ZEventSystem.Raise(new AnimatorListener.AnimatorTriggerEvent("jump"));
 
-        Assert.Equal(new[] { "wave" }, animator.firedTriggers);
+        Assert.Equal(new[] { Animator.StringToHash("wave") }, animator.firedTriggers);
     }
 }

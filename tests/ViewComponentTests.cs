@@ -109,7 +109,7 @@ public class ViewComponentTests : EngineTest
             f.minDelay = f.maxDelay = 1f;
         });
         Assert.True(After(1.1f, () => !t.ObjectA.activeSelf && t.ObjectB.activeSelf));
-        Assert.Equal(new[] { "blink" }, t.m_animator.firedTriggers);
+        Assert.Equal(new[] { Animator.StringToHash("blink") }, t.m_animator.firedTriggers);
         Assert.True(After(0.2f, () => t.ObjectA.activeSelf && !t.ObjectB.activeSelf));
     }
 

@@ -15,7 +15,6 @@ public class UILabel : UIWidget
 
 public class UISprite : UIWidget
 {
-    public string spriteName { get; set; }
 }
 
 public class UITexture : UIWidget

@@ -3,20 +3,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    // Keeps what it is told: fired triggers, the state last played, bool parameters.
+    // Keeps what it is told: fired triggers and bool parameters, by their ids.
     public class Animator : Behaviour
     {
-        private static readonly Dictionary<int, string> s_names = new Dictionary<int, string>();
-        private readonly List<string> m_firedTriggers = new List<string>();
+        private readonly List<int> m_firedTriggers = new List<int>();
         private readonly Dictionary<int, bool> m_bools = new Dictionary<int, bool>();
 
-        // Every trigger fired, in order, by name (the hash as text when the name is unknown).
-        public IList<string> firedTriggers { get { return m_firedTriggers; } }
-
-        // The state given to the last Play, with its layer and normalized time.
-        public string currentStateName { get; private set; }
-        public int currentStateLayer { get; private set; }
-        public float currentStateNormalizedTime { get; private set; }
+        // The id of every trigger fired, in order.
+        public IList<int> firedTriggers { get { return m_firedTriggers; } }
 
         // FNV-1a of the name: the same name always gives the same id.
         public static int StringToHash(string name)
@@ -26,30 +20,15 @@ namespace UnityEngine
             {
                 hash = (hash ^ c) * 16777619;
             }
-            int id = unchecked((int)hash);
-            lock (s_names) s_names[id] = name;
-            return id;
-        }
-
-        public static string HashToName(int id)
-        {
-            string name;
-            lock (s_names) return s_names.TryGetValue(id, out name) ? name : null;
+            return unchecked((int)hash);
         }
 
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
 
-        public void SetTrigger(int id)
-        {
-            m_firedTriggers.Add(HashToName(id) ?? id.ToString());
-        }
+        public void SetTrigger(int id) { m_firedTriggers.Add(id); }
 
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            currentStateName = stateName;
-            currentStateLayer = layer;
-            currentStateNormalizedTime = normalizedTime;
-        }
+        // The state it plays is not kept: nothing reads it.
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
 
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetBool(int id, bool value) { m_bools[id] = value; }

@@ -7,7 +7,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
+    public enum RuntimePlatform { OSXPlayer, WindowsPlayer, LinuxPlayer }
 
     public sealed class Application
     {
@@ -33,7 +33,6 @@ namespace UnityEngine
         public static bool quitRequested { get; set; }
         public static void Quit() { quitRequested = true; }
 
-        public static bool isPlaying { get { return true; } }
         public static string version { get; set; } = "1.0";
 
         public static RuntimePlatform platform { get; set; } =

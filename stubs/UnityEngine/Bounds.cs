@@ -1,19 +1,10 @@
-// Stand-in for the Unity engine's Bounds.
+// Stand-in for the Unity engine's Bounds: only the size is kept, as only it is read.
 namespace UnityEngine
 {
     public struct Bounds
     {
-        private Vector3 m_center;
-        private Vector3 m_extents;
+        public Bounds(Vector3 center, Vector3 size) { this.size = size; }
 
-        public Bounds(Vector3 center, Vector3 size)
-        {
-            m_center = center;
-            m_extents = size * 0.5f;
-        }
-
-        public Vector3 center { get { return m_center; } set { m_center = value; } }
-        public Vector3 size { get { return m_extents * 2f; } set { m_extents = value * 0.5f; } }
-        public Vector3 extents { get { return m_extents; } set { m_extents = value; } }
+        public Vector3 size { get; set; }
     }
 }

@@ -14,11 +14,9 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
 
-        public GameObject(string name, params Type[] components) : this(name, false)
+        public GameObject(string name) : this(name, false)
         {
             EngineLoop.Refresh(this);
-            foreach (Type t in components)
-                AddComponent(t);
         }
 
         /// <summary>An object of the scene, or an asset (a prefab) whose scripts never run.</summary>

@@ -16,8 +16,6 @@ namespace UnityEngine
 
         public virtual string name { get { return m_Name; } set { m_Name = value; } }
 
-        public int GetInstanceID() { return m_Id; }
-
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         static bool Alive(Object o) { return !ReferenceEquals(o, null) && !o.m_Destroyed; }

@@ -4,51 +4,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    // Reading material gives this renderer its own copy of the shared material once, as Unity
-    // does; sharedMaterial then returns that copy.
+    // The game reads sharedMaterial and writes material: one material stands behind both.
     public class Renderer : Component
     {
-        private Material[] m_materials = new Material[0];
-        private bool[] m_owned = new bool[0];
-
         public bool enabled { get; set; } = true;
 
-        public Material sharedMaterial
-        {
-            get { return m_materials.Length > 0 ? m_materials[0] : null; }
-            set { SetSlot0(value, false); }
-        }
+        public Material sharedMaterial { get; set; }
 
-        public Material material
-        {
-            get
-            {
-                if (m_materials.Length == 0 || m_materials[0] == null) return null;
-                Own(0);
-                return m_materials[0];
-            }
-            set { SetSlot0(value, true); }
-        }
-
-        private void SetSlot0(Material value, bool owned)
-        {
-            if (m_materials.Length == 0) Assign(new[] { value }, owned);
-            else { m_materials[0] = value; m_owned[0] = owned; }
-        }
-
-        private void Assign(Material[] value, bool owned)
-        {
-            m_materials = value == null ? new Material[0] : (Material[])value.Clone();
-            m_owned = new bool[m_materials.Length];
-            for (int i = 0; i < m_owned.Length; i++) m_owned[i] = owned;
-        }
-
-        private void Own(int i)
-        {
-            if (m_owned[i] || m_materials[i] == null) return;
-            m_materials[i] = new Material(m_materials[i]) { name = m_materials[i].name + " (Instance)" };
-            m_owned[i] = true;
-        }
+        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -58,7 +21,6 @@ namespace UnityEngine
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
     }
 
     public sealed class Sprite : Object
@@ -70,14 +32,10 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public int width { get; set; }
-        public int height { get; set; }
     }
 
     public class Texture2D : Texture
     {
-        public Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 
     // Keeps every value it is given, per shader property name.
@@ -85,17 +43,6 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, Vector2> m_scales = new Dictionary<string, Vector2>();
         private readonly Dictionary<string, Vector2> m_offsets = new Dictionary<string, Vector2>();
-
-        public Material() { }
-
-        public Material(Material source)
-        {
-            if (source == null) throw new ArgumentNullException(nameof(source));
-            name = source.name;
-            mainTexture = source.mainTexture;
-            m_scales = new Dictionary<string, Vector2>(source.m_scales);
-            m_offsets = new Dictionary<string, Vector2>(source.m_offsets);
-        }
 
         public Texture mainTexture { get; set; }
 

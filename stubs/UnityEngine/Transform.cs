@@ -26,8 +26,6 @@ namespace UnityEngine
             return null;
         }
 
-        public void SetParent(Transform parent) { SetParent(parent, true); }
-
         /// <summary>Moves under the new parent, keeping the world position, rotation and scale when asked.</summary>
         public void SetParent(Transform parent, bool worldPositionStays)
         {
@@ -66,8 +64,6 @@ namespace UnityEngine
             get { return m_Parent == null ? localRotation : m_Parent.rotation * localRotation; }
             set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
-
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value.x, value.y, value.z); } }
 
         public Vector3 lossyScale { get { return m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale); } }
 

@@ -12,11 +12,7 @@ namespace UnityEngine
     {
         private readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
 
-        // The fields in the order they were added.
-        public IList<KeyValuePair<string, string>> fields { get { return m_fields.AsReadOnly(); } }
-
         public void AddField(string fieldName, string value) { m_fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 
         // application/x-www-form-urlencoded
         public byte[] data
@@ -34,7 +30,7 @@ namespace UnityEngine
         }
     }
 
-    // Sends the request at once on a background task; poll isDone, then read error or text.
+    // Posts the form at once on a background task; poll isDone, then read error or text.
     public sealed class WWW : IDisposable
     {
         private static readonly HttpClient s_client = new HttpClient();
@@ -43,12 +39,10 @@ namespace UnityEngine
         private string m_error;
         private byte[] m_bytes = new byte[0];
 
-        public WWW(string url) : this(url, null) { }
-
         public WWW(string url, WWWForm form)
         {
             this.url = url;
-            byte[] body = form == null ? null : form.data;
+            byte[] body = form.data;
             Task.Run(() => Send(body));
         }
 
@@ -63,13 +57,10 @@ namespace UnityEngine
         {
             try
             {
-                using (var request = new HttpRequestMessage(body == null ? HttpMethod.Get : HttpMethod.Post, url))
+                using (var request = new HttpRequestMessage(HttpMethod.Post, url))
                 {
-                    if (body != null)
-                    {
-                        request.Content = new ByteArrayContent(body);
-                        request.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
-                    }
+                    request.Content = new ByteArrayContent(body);
+                    request.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
                     using (HttpResponseMessage response = await s_client.SendAsync(request, m_cancel.Token))
                     {
                         m_bytes = await response.Content.ReadAsByteArrayAsync(m_cancel.Token);

@@ -26,7 +26,6 @@ namespace Wellezo.Core.Net
 
     public interface INetStatus
     {
-        bool IsOnline { get; }
         void StartPeriodicCheck();
     }
 

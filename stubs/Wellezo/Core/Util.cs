@@ -26,10 +26,7 @@ namespace Wellezo.Core.Util
 
     public interface IHeartBeat { }
 
-    public interface IThreadDispatcher
-    {
-        void Invoke(Action action);
-    }
+    public interface IThreadDispatcher { }
 }
 
 namespace Wellezo.Core.UnityUtil
