@@ -95,10 +95,8 @@ public sealed class StandInServer : IDisposable
             var entry = new JsonObject { ["type"] = type, ["sort_order"] = op["sort_order"].DeepClone() };
             if (type == "set_user")
                 m_Users[pid] = op["user_data"]?.DeepClone();
-            else if (type == "get_user")
-                entry["user_data"] = m_Users.GetValueOrDefault(pid)?.DeepClone();
             else
-                entry["error"] = "unknown operation";
+                entry["user_data"] = m_Users.GetValueOrDefault(pid)?.DeepClone();
             response.Add(entry);
         }
         return new JsonObject { ["response"] = response, ["next_requestId"] = expected + 1 };

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine's renderers, materials, textures, sprites and meshes.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -8,14 +8,12 @@ namespace Wellezo.Core.ZLogger
 
     public interface IAppender { }
 
-    // Writes to the console; registered as "console" from the start.
+    // The console appender, registered as "console" from the start: only a name a config may use; it writes nothing.
     public class ConsoleAppender : IAppender { }
 
     public class Logger
     {
-        public Logger(Type type) { Type = type; }
-
-        public Type Type { get; private set; }
+        public Logger(Type type) { }
     }
 
     public class Config
@@ -33,24 +31,12 @@ namespace Wellezo.Core.ZLogger
                 foreach (string name in config.Appenders)
                     if (!s_Appenders.ContainsKey(name))
                         throw new ArgumentException("no appender registered as " + name);
-            Configs = configs;
         }
-
-        public LogConfig[] Configs { get; private set; }
 
         public class LogConfig
         {
-            public LogConfig(bool enabled, LogLevel level, string pattern, HashSet<string> appenders)
-            {
-                Enabled = enabled;
-                Level = level;
-                Pattern = pattern;
-                Appenders = appenders;
-            }
+            public LogConfig(bool enabled, LogLevel level, string pattern, HashSet<string> appenders) { Appenders = appenders; }
 
-            public bool Enabled { get; private set; }
-            public LogLevel Level { get; private set; }
-            public string Pattern { get; private set; }
             public HashSet<string> Appenders { get; private set; }
         }
     }

@@ -87,7 +87,7 @@ namespace Wellezo.Dravalin.Services.Log
         private sealed class LogService : ILogService { }
     }
 
-    // Sends the log lines of the config that names it to the log service.
+    // The log service's appender: only a name a config may use, given the log service; it sends nothing.
     public class LogServiceAppender : IAppender
     {
         public LogServiceAppender(object layout, ILogService service) { Dependencies.Require("LogServiceAppender", service); }
@@ -112,9 +112,7 @@ namespace Wellezo.Dravalin.Misocial.Common
 {
     public class MisocialCommonSettings
     {
-        public MisocialCommonSettings(string version, int value) { Version = version; }
-
-        public string Version { get; private set; }
+        public MisocialCommonSettings(string version, int value) { }
     }
 
     public interface IMisocialCommonPackage { }
@@ -133,9 +131,7 @@ namespace Wellezo.Dravalin.Misocial.Anonymous
 {
     public class MisocialAnonymousSettings
     {
-        public MisocialAnonymousSettings(string sessionName) { SessionName = sessionName; }
-
-        public string SessionName { get; private set; }
+        public MisocialAnonymousSettings(string sessionName) { }
     }
 
     public interface IMisocialAnonymousPackage { }
@@ -156,14 +152,7 @@ namespace Wellezo.Dravalin.Misocial.Facebook
 
     public class MisocialFacebookSettings
     {
-        public MisocialFacebookSettings(string appId, IEnumerable<string> permissions, bool flag)
-        {
-            AppId = appId;
-            Permissions = permissions;
-        }
-
-        public string AppId { get; private set; }
-        public IEnumerable<string> Permissions { get; private set; }
+        public MisocialFacebookSettings(string appId, IEnumerable<string> permissions, bool flag) { }
     }
 
     public interface IMisocialFacebookPackage { }

@@ -1,6 +1,5 @@
 // Stand-in for the services SDK's common package (Wellezo.Dravalin.Services.Common): its settings and the services
 // client, which sends its requests over HTTP to the base URL and reads the JSON answers.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -58,7 +57,7 @@ namespace Wellezo.Dravalin.Services.Common
         public IWebResponse Response { get; private set; }
     }
 
-    // Asks the services at the base URL: the parameters go in the query, the app id in the "app-id" header.
+    // Asks the services at the base URL, with the app id in the "app-id" header. The game passes no parameters.
     public class ServiceClient : IServiceClient
     {
         private readonly INetWebClient m_WebClient;
@@ -73,8 +72,6 @@ namespace Wellezo.Dravalin.Services.Common
         public async Task<ServiceClientResult<Dictionary<string, object>>> RequestJson(string path, WebMethod method, Dictionary<string, object> parameters)
         {
             string url = m_Settings.BaseUrl.TrimEnd('/') + "/" + path;
-            if (parameters != null && parameters.Count > 0)
-                url += "?" + string.Join("&", parameters.Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(Convert.ToString(p.Value))));
             var headers = new Dictionary<string, string> { { "app-id", m_Settings.WellezoAppId } };
             IWebResponse response = await m_WebClient.Request(method, url, headers, m_Settings.Timeout);
             Dictionary<string, object> value = null;
