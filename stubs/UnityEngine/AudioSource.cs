@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
-        public float length { get; set; }
+        public float length;
 
         public AudioClip() { }
         public AudioClip(string name, float length) { this.name = name; this.length = length; }
