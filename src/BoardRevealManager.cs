@@ -158,8 +158,8 @@ public class BoardRevealManager : MonoBehaviour
             }
 
             int nPosibilities = pPosibilities.Count;
-            // On failure both flags of the returned corner may be false, and the caller builds it
-            // upright there.
+            // On failure both flags of the returned corner may be false, and the caller skips the
+            // entry.
             if (nPosibilities == 0)
             {
                 // nothing fits, invalid answer
@@ -273,8 +273,9 @@ public class BoardRevealManager : MonoBehaviour
             PuzzleLevelGameRes.BoardRevealInfo pInfo = Puzzle.get.puzzleLevelData.puzzleLevelGameRes.GetRevealInfo(pRevealExtent.m_Type);
             StartingLocationInfo pRevealInfo;
 
-            // The result is not checked. A failed search still places the area at pMin.
-            m_startingLocationInfo.GetStartingLocation(pInfo.m_Type, pMin, pMax, pRevealExtent.m_RandomRotateIfAllowed, out pRevealInfo);
+            // An entry with no fitting corner left in its region is not placed.
+            if (!m_startingLocationInfo.GetStartingLocation(pInfo.m_Type, pMin, pMax, pRevealExtent.m_RandomRotateIfAllowed, out pRevealInfo))
+                continue;
 
             GameObject obj = Prefabber.Build(pInfo.m_Prefab, Puzzle.get.transform, true);
             BoardReveal pNewBoardReveal = obj.GetComponent<BoardReveal>();

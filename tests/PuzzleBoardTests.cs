@@ -92,6 +92,12 @@ public class PuzzleBoardTests : EngineTest
         unturned.gameObject.AddComponent<BoardRevealManager>().BuildAll();
         Assert.All(unturned.GetComponentsInChildren<BoardReveal>(), r => Assert.Equal(Quaternion.identity, r.m_DisplayQuad.transform.localRotation));
 
+        // An item with no fitting corner left is not placed: not over the first item, not off the board.
+        Puzzle full = StartRound(new PuzzleLevel { m_Board = { "..", "..", ".." }, m_RevealLayouts = { new PuzzleLevel.BoardRevealLayout { m_DataList = {
+            Item(BoardReveal.Type.RevealItem_2x3, "0:0", "1:2", true), Item(BoardReveal.Type.RevealItem_3x4, "0:0", "1:2", true) } } } });
+        full.gameObject.AddComponent<BoardRevealManager>().BuildAll();
+        Assert.Single(full.GetComponentsInChildren<BoardReveal>());
+
         Puzzle empty = StartRound(new PuzzleLevel { m_Board = { "..", ".." } });
         empty.gameObject.AddComponent<BoardRevealManager>().BuildAll();
         Assert.Empty(empty.GetComponentsInChildren<BoardReveal>());
