@@ -260,7 +260,7 @@ public class CustomLevelMap : MonoBehaviour
 			if (bLocked && !bOpen) 
 			{
 				GameObject popup = ShowPopup(m_uiTreasurePopupPrefab);
-				UICustomRewardsCollect collect = popup.GetComponentInChildren<UICustomRewardsCollect>(true);
+				UICustomRewardsCollect collect = popup != null ? popup.GetComponentInChildren<UICustomRewardsCollect>(true) : null;
 				if (collect != null) {
 					collect.Setup(rr);
 				}

@@ -27,11 +27,15 @@ public class ObjectPoolGame : MonoBehaviour
     public int InitialSize { get { return m_InitialSize; } }
     public int Capacity { get { return m_Capacity; } }
     public bool EnableInEditMode { get { return m_ExecuteInEditMode; } }
-    public ZObjectPool Pool { get; private set; }
+    private ZObjectPool m_Pool;
+    // Built at first use if this pool has not woken yet, so a manager that wakes first, or a pool on an
+    // inactive child, still finds it.
+    public ZObjectPool Pool { get { if (m_Pool == null) Awake(); return m_Pool; } }
 
     private void Awake()
     {
-        Pool = new ZObjectPool(m_PoolName, m_Prefab, transform, m_InitialSize, m_Capacity);
+        if (m_Pool == null)
+            m_Pool = new ZObjectPool(m_PoolName, m_Prefab, transform, m_InitialSize, m_Capacity);
     }
 
     private void OnValidate()

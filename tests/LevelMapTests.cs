@@ -170,6 +170,13 @@ public class LevelMapTests : EngineTest
         Assert.Equal(new[] { true, true, false }, m_Event.m_Progress.rewards.Select(r => r.collected));
         Assert.Equal((1, true), (saves, ChestOpen(1)));
         Assert.Equal(("spring", "b"), (Analytics.tracked.Last().st2, Analytics.tracked.Last().st3));
+
+        // Without a treasure popup the earned chest is still collected.
+        m_Map.HidePopup();
+        m_Event.m_Progress.levels[1].stars = 1;
+        typeof(CustomLevelMap).GetField("m_uiTreasurePopupPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(m_Map, null);
+        m_Map.TryOpenRewards(() => saves++);
+        Assert.Equal((2, true), (saves, ChestOpen(2)));
         bank.RemoveAll();
     }
 
@@ -207,10 +214,13 @@ public class LevelMapTests : EngineTest
         ZPoolObject star = EngineLoop.NewPrefab("Star").AddComponent<ZPoolObject>();
         var root = new GameObject("Pools");
         ObjectPoolGame coins = Pool(root, "coins", coin, 2, 3), stars = Pool(root, "stars", star, 0, 0);
+        var gems = Child(root, "gems", false).AddComponent<ObjectPoolGame>();
+        SetFields(gems, ("m_PoolName", "gems"));
         var manager = root.AddComponent<ObjectPoolManagerGame>();
         Assert.Same(coins.Pool, manager.FindPool(coin));
         Assert.Same(stars.Pool, manager.FindPool("stars"));
-        Assert.Null(manager.FindPool("gems"));
+        Assert.NotNull(manager.FindPool("gems"));
+        Assert.Null(manager.FindPool("rubies"));
 
         Assert.Equal(2, coins.transform.childCount);
         Assert.Empty(coins.GetComponentsInChildren<ZPoolObject>());
