@@ -164,6 +164,7 @@ public class GameEventProgress {
 		eventID = progress.eventID;
 		// Once surfaced, the launch popup stays marked as surfaced after a merge.
 		launchPopupSurfaced = launchPopupSurfaced || progress.launchPopupSurfaced;
+		completedCount = Mathf.Max(completedCount, progress.completedCount);
 
 		// Pads to the other side's length so every incoming entry has a slot to merge into; extra
 		// local entries are kept untouched.

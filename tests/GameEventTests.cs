@@ -84,7 +84,7 @@ public class GameEventTests : EngineTest
 
         mine.Merge(read);
         Assert.Equal((1500.5f, 2, 3), (mine.levels[0].highScore, mine.levels[0].stars, mine.levels[0].failCount));
-        Assert.Equal((true, true), (mine.rewards[0].collected, mine.launchPopupSurfaced));
+        Assert.Equal((true, true, 2), (mine.rewards[0].collected, mine.launchPopupSurfaced, mine.completedCount));
     }
 
     /// <summary>The event screen: the contents of chest b and the timer.</summary>
