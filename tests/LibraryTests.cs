@@ -93,6 +93,16 @@ public class LibraryTests : EngineTest
             Assert.Equal("bad 1", e.InnerException.Message);
             Assert.Contains("LibraryTests.Fail", e.Message);
             Assert.Empty(ZTaskExtensions.callbackInfos);
+
+            // Callbacks attached and completed on many threads at once leave no trace behind.
+            Parallel.For(0, 20000, i =>
+            {
+                var pending = new TaskCompletionSource<int>();
+                Task<int> chained = pending.Task.Callback(t => t.Result);
+                pending.SetResult(i);
+                Assert.Equal(i, chained.Result);
+            });
+            Assert.Empty(ZTaskExtensions.callbackInfos);
         }
         finally
         {
@@ -108,6 +118,10 @@ public class LibraryTests : EngineTest
         Task proxy = never.CallbackWithTimeout((t, timedOut) => late = timedOut, 0.05f);
         proxy.SafeWait(2000);
         Assert.True(late == true && proxy.IsCanceled);
+        var thrown = new InvalidOperationException("callback");
+        Task untyped = Task.CompletedTask.CallbackWithTimeout((t, timedOut) => throw thrown, 5f);
+        Task typed = Task.FromResult(1).CallbackWithTimeout<int>((t, timedOut) => throw thrown, 5f);
+        Assert.All(new[] { untyped, typed }, t => { t.SafeWait(2000); Assert.Same(thrown, t.Exception?.InnerException); });
         Assert.True(never.Timeout(TimeSpan.FromMilliseconds(50)).ContinueWith(t => t.IsCanceled).Result);
         Assert.Equal(3, Task.FromResult(3).Timeout(TimeSpan.FromSeconds(5)).Result.Result);
 

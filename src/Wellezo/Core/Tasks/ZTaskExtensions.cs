@@ -48,8 +48,8 @@ namespace Wellezo.Core.Tasks
         }
         /// <summary>
         /// Keyed by the antecedent task; each value lists the callbacks waiting on it, and each
-        /// entry's Task is itself a key when further callbacks were chained on it. The dictionary
-        /// has no locking, so adding and removing from several threads at once is not guarded.
+        /// entry's Task is itself a key when further callbacks were chained on it. It is read and
+        /// changed only under a lock on itself, since tasks complete on other threads.
         /// </summary>
         public static Dictionary<Task, List<CallbackInfo>> callbackInfos = new Dictionary<Task, List<CallbackInfo>>();
 
@@ -206,12 +206,15 @@ namespace Wellezo.Core.Tasks
         public static void GetCallbackTrace(Task task, StringBuilder sb, string indent)
         {
             List<CallbackInfo> infos;
-            if (callbackInfos.TryGetValue(task, out infos))
+            lock (callbackInfos)
             {
-                foreach (CallbackInfo info in infos)
+                if (callbackInfos.TryGetValue(task, out infos))
                 {
-                    sb.Append(indent).Append(info.Method).Append("\n");
-                    GetCallbackTrace(info.Task, sb, indent + "\t");
+                    foreach (CallbackInfo info in infos)
+                    {
+                        sb.Append(indent).Append(info.Method).Append("\n");
+                        GetCallbackTrace(info.Task, sb, indent + "\t");
+                    }
                 }
             }
         }
@@ -223,17 +226,20 @@ namespace Wellezo.Core.Tasks
                 return null;
             }
             List<CallbackInfo> infos;
-            if (!callbackInfos.TryGetValue(task, out infos))
+            lock (callbackInfos)
             {
-                infos = new List<CallbackInfo>();
-                callbackInfos[task] = infos;
+                if (!callbackInfos.TryGetValue(task, out infos))
+                {
+                    infos = new List<CallbackInfo>();
+                    callbackInfos[task] = infos;
+                }
+                // Lambdas report their compiler-generated method name here, so the trace names the
+                // declaring type plus that name rather than the source lambda.
+                string methodString = originalCallback.DeclaringType.FullName + "." + originalCallback.Name;
+                CallbackInfo info = new CallbackInfo(methodString, callbackTask);
+                infos.Add(info);
+                return info;
             }
-            // Lambdas report their compiler-generated method name here, so the trace names the
-            // declaring type plus that name rather than the source lambda.
-            string methodString = originalCallback.DeclaringType.FullName + "." + originalCallback.Name;
-            CallbackInfo info = new CallbackInfo(methodString, callbackTask);
-            infos.Add(info);
-            return info;
         }
 
         private static void RemoveCallbackTrace(Task task, CallbackInfo callbackInfo)
@@ -243,12 +249,15 @@ namespace Wellezo.Core.Tasks
                 return;
             }
             List<CallbackInfo> infos;
-            if (callbackInfos.TryGetValue(task, out infos))
+            lock (callbackInfos)
             {
-                infos.Remove(callbackInfo);
-                if (infos.Count == 0)
+                if (callbackInfos.TryGetValue(task, out infos))
                 {
-                    callbackInfos.Remove(task);
+                    infos.Remove(callbackInfo);
+                    if (infos.Count == 0)
+                    {
+                        callbackInfos.Remove(task);
+                    }
                 }
             }
         }
@@ -310,8 +319,16 @@ namespace Wellezo.Core.Tasks
                 // may still be running when the action sees it.
                 bool timedOut = first.Result == delayTask;
 
-                // invoke original callback
-                action(task, timedOut);
+                // invoke original callback; an exception it throws fails the proxy
+                try
+                {
+                    action(task, timedOut);
+                }
+                catch (Exception exception)
+                {
+                    proxyTaskSource.SetException(exception);
+                    return;
+                }
 
                 // resolve proxy source
                 if (timedOut)
@@ -349,8 +366,16 @@ namespace Wellezo.Core.Tasks
             {
                 bool timedOut = first.Result == delayTask;
 
-                // invoke original callback
-                action(task, timedOut);
+                // invoke original callback; an exception it throws fails the proxy
+                try
+                {
+                    action(task, timedOut);
+                }
+                catch (Exception exception)
+                {
+                    proxyTaskSource.SetException(exception);
+                    return;
+                }
 
                 // resolve proxy source
                 if (timedOut)
