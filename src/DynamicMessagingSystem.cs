@@ -395,11 +395,11 @@ public class DynamicMessagingSystem : MonoBehaviour
 						if (!DateTime.TryParse(sFirstTimeSeen, out oFirstTimeSeen))
 						{
 						}
-						// An unparsed or empty FirstTimeSeen leaves DateTime.MinValue, which
-						// always passes the duration check.
+						// An unparsed or empty FirstTimeSeen leaves DateTime.MinValue, whose
+						// duration has long run out.
 						oFirstTimeSeen = !oDynamicMessage.UseLocalTime ? oFirstTimeSeen : TimeZone.CurrentTimeZone.ToLocalTime(oFirstTimeSeen);
 						// if it's before the soft end time, or still within our delay length
-						if (bInTimeRange || (oFirstTimeSeen.AddHours(oDynamicMessage.DurationToShowHours) < oHardEndDate))
+						if (bInTimeRange || (currentUtcTime < oFirstTimeSeen.AddHours(oDynamicMessage.DurationToShowHours)))
 						{
 							int iTotalTimesSeen = oLastSeenInfo.ExtractValue<Hashtable, int>("NumTimesSeen", 0);
 							// With TotalTimesToShow left at its default of 0, a message that

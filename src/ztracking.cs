@@ -62,8 +62,10 @@ public class ztracking : MonoBehaviour
 		);
 	}
 	
-	public void Destroy()
+	public void OnDestroy()
 	{
+		if (m_EventBank != null)
+			m_EventBank.RemoveAll();
 		m_EventBank = null;
 		Tracker.TearDown();
 	}
@@ -79,10 +81,12 @@ public class ztracking : MonoBehaviour
 		
 		Initializing = true;
 
-		IsSandbox = true;
+		IsSandbox = zpackages.AppEnv != zpackages.EAppEnvironment.Prod;
+		EAdjustPlatforms ePlatform = EAdjustPlatforms.Android;
 
 		#if UNITY_IPHONE || UNITY_TVOS
 		IsSandbox = false;
+		ePlatform = EAdjustPlatforms.iOS;
 		#endif
 
 		string sZid = e.UserZid;
@@ -91,7 +95,7 @@ public class ztracking : MonoBehaviour
 		InitializationOptions oInitOptions = new InitializationOptions(sZid, sAppID, IsSandbox ? TrackerEnvironment.Sandbox : TrackerEnvironment.Production );
 		oInitOptions.GameBundleVersion = ZindagiPlugin.GetBundleVersion();
 
-		SAdjustAppSetup AdjustSettings = this.AdjustSettings[(int)EAdjustPlatforms.Android];
+		SAdjustAppSetup AdjustSettings = this.AdjustSettings[(int)ePlatform];
 
 		AdjustOptions oAdjustOptions = new AdjustOptions(AdjustSettings.AppToken);
 		oAdjustOptions.AppOpenToken = AdjustSettings.AppOpenToken;

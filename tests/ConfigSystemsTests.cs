@@ -156,13 +156,21 @@ public class ConfigSystemsTests : EngineTest
             { "DynamicMessage4", Message("NoBundle", ", \"PrefabName\": \"missing/Popup\", \"PlacementContexts\": []") },
             { "DynamicMessage5", Message("Optional", ", \"PrefabName\": \"missing/Popup\", \"RequireDynamicPrefab\": false, \"PlacementContexts\": [\"map\"]") },
             { "DynamicMessage6", Message("Anywhere", "") },
-            { "DynamicMessage7", "not json" } });
+            { "DynamicMessage7", "not json" },
+            { "DynamicMessage8", Message("Lapsed", ", \"EndDate\": \"2001-01-01\", \"HardEndDate\": \"2100-01-01\", \"DurationToShowHours\": 24, \"TotalNumberTimesShownMax\": 5, \"PlacementContexts\": [\"lapsed\"]") },
+            { "DynamicMessage9", Message("Recent", ", \"EndDate\": \"2001-01-01\", \"HardEndDate\": \"2100-01-01\", \"DurationToShowHours\": 24, \"TotalNumberTimesShownMax\": 5, \"PlacementContexts\": [\"recent\"]") } });
+        string sHourAgo = System.DateTime.UtcNow.AddHours(-1).ToString("s");
+        zCurrentUser.instance.setString("DynamicMessageSaveData", "[{\"MessageID\": \"Lapsed\", \"NumTimesSeen\": 1, \"FirstTimeSeen\": \"2002-01-01T00:00:00\"}, " +
+            "{\"MessageID\": \"Recent\", \"NumTimesSeen\": 1, \"FirstTimeSeen\": \"" + sHourAgo + "\"}]", UserDataStore.LocalAndServer);
         DynamicMessagingSystem dms = new GameObject("Messages").AddComponent<DynamicMessagingSystem>();
 
         Assert.False(AssetBundleFetcher.IsDone());
         Assert.Equal("Optional", dms.GetFirstRelevantMessage("map").UniqueID);
         Assert.Null(dms.GetFirstRelevantMessage("map"));
         Assert.Equal("HardEnd", dms.GetFirstRelevantMessage("shop").UniqueID);
+        // Past the soft end, a message seen before shows only within its duration from the first view.
+        Assert.Null(dms.GetFirstRelevantMessage("lapsed"));
+        Assert.Equal("Recent", dms.GetFirstRelevantMessage("recent")?.UniqueID);
         Assert.Equal("Anywhere", dms.GetFirstRelevantMessage().UniqueID);
         Assert.Null(dms.GetFirstRelevantMessage());
     }

@@ -169,7 +169,7 @@ public class ServicesTests : EngineTest
             ZEventSystem.Raise(new DRAVALINUserZidAvailableEvent("zid-1"));
             ZEventSystem.Raise(new DRAVALINUserZidAvailableEvent("zid-2"));
             Assert.True(tracking.TrackerInitiliazed);
-            Assert.Equal(("zid-1", "app-prod", TrackerEnvironment.Sandbox, TrackerLogLevel.Verbose, Application.version),
+            Assert.Equal(("zid-1", "app-prod", TrackerEnvironment.Production, TrackerLogLevel.Info, Application.version),
                 (Tracker.Options.Zid, Tracker.Options.AppId, Tracker.Options.Environment, Tracker.Options.LogLevel, Tracker.Options.GameBundleVersion));
             AdjustOptions adjust = ((AdjustTracker)Tracker.Trackers.Single()).Options;
             Assert.Equal(("app", "ftue"), (adjust.AppToken, adjust.FTUECompleteToken));
