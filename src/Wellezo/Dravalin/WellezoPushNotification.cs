@@ -74,13 +74,13 @@ namespace Wellezo.Dravalin
             };
 
 
-            string doNextKey = WellezoCallbackHelper.AddCallbackObjectToCallbackDictionary(doNext);
 	    // Only an empty id is rejected here. A null id is passed on, and RegisterDeviceToken then
 	    // throws when the token arrives.
 	    if(androidSenderId != null && androidSenderId.Length < 1)
 	    {
 		throw new Exception("Registering for Pushnotfications for Android requires the android senderId");
 	    }
+            string doNextKey = WellezoCallbackHelper.AddCallbackObjectToCallbackDictionary(doNext);
             _RegisterForGCM(androidSenderId, doNextKey);
         }
 

@@ -376,7 +376,7 @@ namespace System.Collections.Generic
         public static string GeneratePsuedoGuid()
         {
             StringBuilder sb = new StringBuilder();
-            System.Security.Cryptography.RandomNumberGenerator rng = System.Security.Cryptography.RandomNumberGenerator.Create();
+            using System.Security.Cryptography.RandomNumberGenerator rng = System.Security.Cryptography.RandomNumberGenerator.Create();
             byte[] buffer = new byte[1];
             // Rejection bound that keeps every character equally likely. With 16 characters it is
             // 256 - 0 = 256, so no byte is redrawn. With 10 it would be 250, and bytes 250-255

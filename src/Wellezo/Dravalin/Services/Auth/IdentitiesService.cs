@@ -136,9 +136,8 @@ namespace Wellezo.Dravalin.Services.Auth
 							var playerIds = new Dictionary<Zid, PidInfo>();
 							foreach (string zidEntry in appDic.Keys) {
 								var innerDic = appDic.GetDictionary(zidEntry,null);
-								// A non-dictionary entry stops the loop, so entries after it are
-								// dropped rather than skipped.
-								if (innerDic == null) break;
+								// A non-dictionary entry is skipped.
+								if (innerDic == null) continue;
 								var zid = new Zid(zidEntry);
 								var snid = (Snid)innerDic.GetIntOrThrow("snId");
 								var pid = new Pid(innerDic.GetStringOrThrow("playerId"));
