@@ -97,7 +97,7 @@ public class DynamicDifficultyManager : MonoBehaviour {
   }
   
   private void OnRoundWon() {
-    ModifyCurrentDifficulty(1f / (float)m_fMoveShiftNumWinsToTraverseRange);
+    ModifyCurrentDifficulty(1f / m_fMoveShiftNumWinsToTraverseRange);
   }
   
   /// <summary>
@@ -105,7 +105,7 @@ public class DynamicDifficultyManager : MonoBehaviour {
   /// holds steady at one win in six rounds.
   /// </summary>
   private void OnRoundLost() {
-    ModifyCurrentDifficulty(-(1f / (float)m_fMoveShiftNumWinsToTraverseRange) * m_fMoveShiftTargetWinRatio);
+    ModifyCurrentDifficulty(-(1f / m_fMoveShiftNumWinsToTraverseRange) * m_fMoveShiftTargetWinRatio);
   }
 
   private void ModifyCurrentDifficulty(float fAmount) {

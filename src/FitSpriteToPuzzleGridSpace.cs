@@ -59,11 +59,10 @@ public class FitSpriteToPuzzleGridSpace : MonoBehaviour
 		}
 		// Example: spacing 1.2, 2 cells, width 0.6 gives a scale of 4. A zero width or height
 		// divides by zero.
-		float fScaleX = pieceSpacing.x * (float)nCellCountWidth / fWidth;
-		float fScaleY = pieceSpacing.y * (float)nCellCountHeight / fHeight;
+		float fScaleX = pieceSpacing.x * nCellCountWidth / fWidth;
+		float fScaleY = pieceSpacing.y * nCellCountHeight / fHeight;
 		Vector3 lossyScale = transform.lossyScale;
-		FitSpriteToPuzzleGridSpace.FitMethod fitMethod = eFitMethod;
-		if (fitMethod != FitSpriteToPuzzleGridSpace.FitMethod.LargestDim)
+		if (eFitMethod != FitSpriteToPuzzleGridSpace.FitMethod.LargestDim)
 		{
 			// A turned sprite's x axis lies along the cells' height, and its y axis along their width.
 			lossyScale.x = bTurned ? fScaleY : fScaleX;

@@ -110,7 +110,7 @@ public class zpackages : MonoBehaviour
       "user_friends",
       "email"
 };
-        facebookSettings = new MisocialFacebookSettings(FBAppId, (IEnumerable<string>)properties, false);
+        facebookSettings = new MisocialFacebookSettings(FBAppId, properties, false);
 
         /* Root object for UnityThreadDispatcher */
         Wellezo.Core.UnityUtil.UnityThreadDispatcher threadDispatcher = new Wellezo.Core.UnityUtil.UnityThreadDispatcher();
@@ -126,16 +126,16 @@ public class zpackages : MonoBehaviour
             Preferences = new Wellezo.Core.UnityUtil.UnityPreferences();
         }
         Coroutines = coroutines.Coroutines;
-        Net = new NetPackage((INetWebClient)new Wellezo.Core.Net.UnityWebClient(netSettings), (Wellezo.Core.Util.IThreadDispatcher)threadDispatcher, netSettings);
+        Net = new NetPackage(new Wellezo.Core.Net.UnityWebClient(netSettings), threadDispatcher, netSettings);
         ServicesCommon = new ServicesCommonPackage(Net, servicesSettings);
         // This replaces any detector that GetDeviceUniqueID created earlier. Both detectors are
         // built on the same Preferences instance.
         DeviceInfoDetector = new RenrobexDeviceInfoDetector(Preferences);
-        Auth = new AuthPackage((IServicesCommonPackage)ServicesCommon);
-        Track = (ITrackPackage)new TrackPackage((IServicesCommonPackage)ServicesCommon, threadDispatcher.GenerateHeartBeat(), Net, DeviceInfoDetector, threadDispatcher, Preferences, Application.persistentDataPath);
+        Auth = new AuthPackage(ServicesCommon);
+        Track = new TrackPackage(ServicesCommon, threadDispatcher.GenerateHeartBeat(), Net, DeviceInfoDetector, threadDispatcher, Preferences, Application.persistentDataPath);
         // Email is created here because the Facebook package below takes it as a dependency.
-        Email = (IEmailPackage)new EmailPackage((Wellezo.Dravalin.Services.Common.IServicesCommonPackage)ServicesCommon);
-		Log = (ILogServicePackage)new LogServicePackage(ServicesCommon, heartbeat, DeviceInfoDetector);
+        Email = new EmailPackage(ServicesCommon);
+		Log = new LogServicePackage(ServicesCommon, heartbeat, DeviceInfoDetector);
 
         // The appender must be registered under "splunk" before the config below refers to that
         // name.
@@ -150,10 +150,10 @@ public class zpackages : MonoBehaviour
         Net.NetStatus.StartPeriodicCheck();
         // MisocialCommon must exist before MisocialAnonymous, which takes it together with Auth,
         // Track, Preferences and DeviceInfoDetector.
-        MisocialCommon = (IMisocialCommonPackage)new MisocialCommonPackage(misocialCommonSettings, (IServicesCommonPackage)ServicesCommon, (ITrackPackage)Track, Preferences, DeviceInfoDetector);
-        MisocialAnonymous = (IMisocialAnonymousPackage)new MisocialAnonymousPackage(anonymousSettings, MisocialCommon, Auth, Track, Preferences, DeviceInfoDetector);
+        MisocialCommon = new MisocialCommonPackage(misocialCommonSettings, ServicesCommon, Track, Preferences, DeviceInfoDetector);
+        MisocialAnonymous = new MisocialAnonymousPackage(anonymousSettings, MisocialCommon, Auth, Track, Preferences, DeviceInfoDetector);
         Wellezo.Dravalin.Misocial.Facebook.FacebookWrapperBase zFacebook = ZFacebookWrapper.GetZFacebook();
-		MisocialFacebook = (IMisocialFacebookPackage)new MisocialFacebookPackage(facebookSettings, (Wellezo.Dravalin.Misocial.Facebook.FacebookWrapperBase)zFacebook, (IAuthPackage)Auth, (ITrackPackage)Track, Email, Preferences);
+		MisocialFacebook = new MisocialFacebookPackage(facebookSettings, zFacebook, Auth, Track, Email, Preferences);
 		
         var IAPsettings = new InAppPurchaseSettings();
         // GameCode and AppID are the values resolved at the top of Awake, so purchases use the
