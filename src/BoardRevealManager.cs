@@ -193,9 +193,8 @@ public class BoardRevealManager : MonoBehaviour
             m_ExtentHeight = nExtentHeight;
 
             Array values = Enum.GetValues(typeof(BoardReveal.Type));
-            IEnumerable<BoardReveal.Type> values2 = values.Cast<BoardReveal.Type>();
             m_BoardRevealLocInfo = new Dictionary<BoardReveal.Type, CBoardRevealInfo>();
-            foreach (BoardReveal.Type eType in values2)
+            foreach (BoardReveal.Type eType in values.Cast<BoardReveal.Type>())
             {
                 PuzzleLevelGameRes.BoardRevealInfo pInfo = Puzzle.get.puzzleLevelData.puzzleLevelGameRes.GetRevealInfo(eType);
                 CBoardRevealInfo pRevealInfo = new CBoardRevealInfo(pInfo.m_Width, pInfo.m_Height, m_ExtentWidth, m_ExtentHeight, pInfo.m_RotateAllowed);
@@ -205,8 +204,7 @@ public class BoardRevealManager : MonoBehaviour
         public void RemoveLocation(int nCol, int nRow)
         {
             Array values = Enum.GetValues(typeof(BoardReveal.Type));
-            IEnumerable<BoardReveal.Type> values2 = values.Cast<BoardReveal.Type>();
-            foreach (BoardReveal.Type eType in values2)
+            foreach (BoardReveal.Type eType in values.Cast<BoardReveal.Type>())
             {
                 m_BoardRevealLocInfo[eType].RemoveLocation(nCol, nRow);
             }

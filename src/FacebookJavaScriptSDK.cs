@@ -36,10 +36,9 @@ public class FacebookJavaScriptSDK : MonoBehaviour
 				sParams += ",";
 			}
 			bFirst = false;
-			string sPrevious = sParams;
 			sParams = string.Concat(new string[]
 			{
-				sPrevious,
+				sParams,
 				oParam.Key,
 				":'",
 				oParam.Value,

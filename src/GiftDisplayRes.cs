@@ -19,8 +19,7 @@ public class GiftDisplayRes : ScriptableObject
 	/// </summary>
 	static public GiftDisplayRes LoadResource()
 	{
-		GiftDisplayRes oGDRes = Resources.Load("GiftDisplay/GiftDisplayRes") as GiftDisplayRes;
-		return oGDRes;
+		return Resources.Load("GiftDisplay/GiftDisplayRes") as GiftDisplayRes;
 	}
 
 
@@ -55,8 +54,7 @@ public class GiftDisplayRes : ScriptableObject
 		GiftInfo oInfo = GetGiftInfo( eContext, eGiftType );
 		if( oInfo != null)
 		{
-			GameObject oPrefab = Resources.Load("GiftDisplay/" + oInfo.m_DisplayPrefabName ) as GameObject;
-			return oPrefab;
+			return Resources.Load("GiftDisplay/" + oInfo.m_DisplayPrefabName ) as GameObject;
 		}
 
 		return null;

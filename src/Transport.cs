@@ -64,7 +64,7 @@ public class Transport
 				{
 					CRPair pair;
 					// The parse result is ignored, so a bad coordinate still gets looked up.
-					bool result = CRPair.TryParse(val, out pair);
+					CRPair.TryParse(val, out pair);
 					boardCell = Puzzle.get.GetBoardCell(pair);
 				}
 				else

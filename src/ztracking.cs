@@ -128,32 +128,24 @@ public class ztracking : MonoBehaviour
 
 	public static bool PostNewDeviceID( Dictionary<string, string> oDict )
 	{
-		bool Success = Tracker.TrackCustomEvent( "NewDeviceID", oDict );
-
-		return Success;
+		return Tracker.TrackCustomEvent( "NewDeviceID", oDict );
 	}
 	
 	public static bool PostChapterComplete()
 	{
 		Dictionary<string, string> oDict = new Dictionary<string, string>();
 		
-		bool Success = Tracker.TrackCustomEvent( "ChapterComplete", oDict );
-		
-		return Success;
+		return Tracker.TrackCustomEvent( "ChapterComplete", oDict );
 	}
 
 	public static bool PostCompletedTutorial( string sTutorialId )
 	{
-		bool Success = Tracker.OnTutorialCompleted( sTutorialId );
-	
-		return Success;
+		return Tracker.OnTutorialCompleted( sTutorialId );
 	}
 
 	public static bool PostInviteFB( Dictionary<string, string> oDict )
 	{
-		bool Success = Tracker.TrackCustomEvent( "invite_fb", oDict );
-		
-		return Success;
+		return Tracker.TrackCustomEvent( "invite_fb", oDict );
 	}
 	
 	public static bool PostPurchase( double fValue, string sCurrencyCode, string sTransID, string sReceiptData, string sReceiptSignature )
@@ -167,16 +159,12 @@ public class ztracking : MonoBehaviour
 
 	public static bool PostFTUECompleted()
 	{
-		bool Success = Tracker.OnFTUECompleted();
-		
-		return Success;
+		return Tracker.OnFTUECompleted();
 	}
 
 	public static bool PostRegistration()
 	{
-		bool Success = Tracker.OnRegistration( Wellezo.Core.Util.Snid.Facebook );
-
-		return Success;
+		return Tracker.OnRegistration( Wellezo.Core.Util.Snid.Facebook );
 	}
 
 	private void OnApplicationPause( bool bPause )

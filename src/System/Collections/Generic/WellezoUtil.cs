@@ -317,8 +317,7 @@ namespace System.Collections.Generic
 
             try
             {
-                T returnValue = (T)o;
-                return returnValue;
+                return (T)o;
             }
             catch (System.InvalidCastException)
             {
