@@ -219,7 +219,7 @@ public class CustomLevelMap : MonoBehaviour
 			// rewardID must be registered in m_Rewards, because the index goes straight into the
 			// progress list.
 			int rewardIndex = m_Rewards.GetRewardIndex(rewardID);
-			bool bLocked = m_Rewards.CalcIsRewardUnlocked(rewardIndex, levelProgress);
+			bool bUnlocked = m_Rewards.CalcIsRewardUnlocked(rewardIndex, levelProgress);
             bool bOpen = rewardProgressList[rewardIndex].collected;
 			if (bOpen) {
 				node.SetOpen(true);
@@ -241,8 +241,7 @@ public class CustomLevelMap : MonoBehaviour
 			return;
 		}
 
-        float timEllapsed = Time.time;
-        if (timEllapsed < m_fStartTime + m_DelayRewardOpening) {
+        if (Time.time < m_fStartTime + m_DelayRewardOpening) {
 			return;
 		}
 
@@ -255,9 +254,9 @@ public class CustomLevelMap : MonoBehaviour
 		int nReward = 0;
 		foreach (CustomReward rr in m_Rewards.rewardList) 
 		{			
-			bool bLocked = m_Rewards.CalcIsRewardUnlocked(nReward, levelProgress);
+			bool bUnlocked = m_Rewards.CalcIsRewardUnlocked(nReward, levelProgress);
             bool bOpen = rewardProgressList[nReward].collected;
-			if (bLocked && !bOpen) 
+			if (bUnlocked && !bOpen) 
 			{
 				GameObject popup = ShowPopup(m_uiTreasurePopupPrefab);
 				UICustomRewardsCollect collect = popup != null ? popup.GetComponentInChildren<UICustomRewardsCollect>(true) : null;

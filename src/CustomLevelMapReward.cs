@@ -21,14 +21,14 @@ public class CustomLevelMapReward : MonoBehaviour
 	public CustomLevelMapReward.State m_openState;
 	public CustomLevelMapReward.State m_closedState;
 
-	public void SetOpen(bool bLocked)
+	public void SetOpen(bool bEnable)
 	{
-		EnableState(m_openState, bLocked);
+		EnableState(m_openState, bEnable);
 	}
 	
-	public void SetClosed(bool bUnlock)
+	public void SetClosed(bool bEnable)
 	{
-        EnableState(m_closedState, bUnlock);
+        EnableState(m_closedState, bEnable);
 	}
 
     /// <summary>

@@ -138,15 +138,15 @@ public class CustomRewards : UnityEngine.MonoBehaviour
 				continue;
 			}
 			
-			int nLevel = GetRewardIndex(sRewardID);
+			int nRewardIndex = GetRewardIndex(sRewardID);
 			
 			CustomReward rr = null;
-			if (nLevel < 0) {
+			if (nRewardIndex < 0) {
 				rr = new CustomReward();
 			}
 			else {
-				AssertValidIndex(nLevel);
-				rr = rewardList[nLevel];
+				AssertValidIndex(nRewardIndex);
+				rr = rewardList[nRewardIndex];
 			}
 						
 			rr.FromJSON(rewardTable);

@@ -309,8 +309,7 @@ public class DynamicMessagingSystem : MonoBehaviour
 			return null;
 
 		// create credit
-		Credit oCredit = new Credit(sItem, iQuantity, sMessageText, "Dynamic Message Gift");
-		return oCredit;
+		return new Credit(sItem, iQuantity, sMessageText, "Dynamic Message Gift");
 	}
 
 	private PrefabStringReplacement TryGetStringReplacementData(Hashtable oDict)
@@ -367,9 +366,9 @@ public class DynamicMessagingSystem : MonoBehaviour
 
 			List<string> oCheckedMessages = new List<string>();
 
-			DateTime currentUtcTime = DateTime.UtcNow;
+			DateTime currentTime = DateTime.UtcNow;
 			if (oDynamicMessage.UseLocalTime && NetworkTime.localNow != null)
-				currentUtcTime = NetworkTime.localNow.Value;
+				currentTime = NetworkTime.localNow.Value;
 
 			DateTime oStartDate = !oDynamicMessage.UseLocalTime ? oDynamicMessage.StartDate : TimeZone.CurrentTimeZone.ToLocalTime(oDynamicMessage.StartDate);
 			DateTime oEndDate = !oDynamicMessage.UseLocalTime ? oDynamicMessage.EndDate : TimeZone.CurrentTimeZone.ToLocalTime(oDynamicMessage.EndDate);
@@ -378,8 +377,8 @@ public class DynamicMessagingSystem : MonoBehaviour
 			// Local-time messages compare the device's local clock with dates converted to local
 			// time; otherwise UTC is used. Inside the soft window, or at any time before the hard
 			// end, the message is eligible.
-			bool bInTimeRange = currentUtcTime > oStartDate && currentUtcTime < oEndDate;
-			bool bBeforeHardEnd = currentUtcTime < oHardEndDate;
+			bool bInTimeRange = currentTime > oStartDate && currentTime < oEndDate;
+			bool bBeforeHardEnd = currentTime < oHardEndDate;
 
 			// either in soft end time or still before hard end time
 			if (bInTimeRange || bBeforeHardEnd)
@@ -399,7 +398,7 @@ public class DynamicMessagingSystem : MonoBehaviour
 						// duration has long run out.
 						oFirstTimeSeen = !oDynamicMessage.UseLocalTime ? oFirstTimeSeen : TimeZone.CurrentTimeZone.ToLocalTime(oFirstTimeSeen);
 						// if it's before the soft end time, or still within our delay length
-						if (bInTimeRange || (currentUtcTime < oFirstTimeSeen.AddHours(oDynamicMessage.DurationToShowHours)))
+						if (bInTimeRange || (currentTime < oFirstTimeSeen.AddHours(oDynamicMessage.DurationToShowHours)))
 						{
 							int iTotalTimesSeen = oLastSeenInfo.ExtractValue<Hashtable, int>("NumTimesSeen", 0);
 							// With TotalTimesToShow left at its default of 0, a message that
@@ -416,7 +415,7 @@ public class DynamicMessagingSystem : MonoBehaviour
 								// With a 24-hour frequency and a last view at 10:00, the message
 								// shows again only after 10:00 the next day. An empty LastTimeSeen
 								// parses to MinValue and passes at once.
-								if (currentUtcTime > oLastTimeSeen.AddHours(oDynamicMessage.ShowFrequencyHours))
+								if (currentTime > oLastTimeSeen.AddHours(oDynamicMessage.ShowFrequencyHours))
 									return oDynamicMessage;
 							}
 						}

@@ -7,10 +7,10 @@ public class FxDisableAfterDelay : MonoBehaviour
 
     void Start()
     {
-        StartCoroutine(WaitForRandTime());
+        StartCoroutine(WaitForDelay());
     }
 
-    IEnumerator WaitForRandTime()
+    IEnumerator WaitForDelay()
     {
         yield return new WaitForSeconds(delay);
         // Runs once; Start is not called again if the object is reactivated later.

@@ -280,7 +280,7 @@ public class ZGameServer : MonoBehaviour
 	{
 		string url = ms_sServer + "/server/sapi/batch.php";
 
-		int nSessionId = GetSnid();
+		int nSnid = GetSnid();
 		
 		WWWForm oPost = new WWWForm();
 		
@@ -290,7 +290,7 @@ public class ZGameServer : MonoBehaviour
 
 		forHash[ "primary_zid" ] = ms_sPID;
 		forHash[ "sku_key" ]     = ms_sSKU;
-        forHash[ "sn_id" ]       = nSessionId.ToString();
+        forHash[ "sn_id" ]       = nSnid.ToString();
         forHash[ "client_id" ]   = zdkinit.GetClientId().ToString();
         forHash[ "client_build" ] = TrackedBundleVersion.version;
 		

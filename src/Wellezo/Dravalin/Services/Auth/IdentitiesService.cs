@@ -87,11 +87,11 @@ namespace Wellezo.Dravalin.Services.Auth
                             json.GetDictionaryOrThrow("mappings").SafeForEach<Dictionary<string, object>>((fromZidStr, toZids) => {
                                 var zlist = new List<ZidInfo>(toZids.Count);
                                 foreach (var zentry in toZids) {
-									var zidStr = new Zid(zentry.Key);
+									var zid = new Zid(zentry.Key);
 									// Each inner value is the network id of the linked zid; a
 									// missing value reads as 0 before the cast to Snid.
 									var snId = (Snid)(int)toZids.GetLong(zentry.Key, 0);
-									var zInfo = new ZidInfo(snId,zidStr);
+									var zInfo = new ZidInfo(snId,zid);
                                     zlist.Add(zInfo);
 								}
                                 result[new Zid(fromZidStr)] = zlist;
