@@ -115,10 +115,9 @@ public class CustomLevelMap : MonoBehaviour
                     }
                 }
                 else {
-                    int nLevel = nData;
                     // nData is the level index set on the node in BuildNodes and must be within
                     // levelList.
-                    CustomLevelInfo selectedLevel = m_Progression.levelList[nLevel];
+                    CustomLevelInfo selectedLevel = m_Progression.levelList[nData];
                     m_PuzzleContext.activeCustomLevelInfo = selectedLevel;
                     ProcessMessage("play");
                 }
